@@ -1,0 +1,1 @@
+<%@ Application Inherits="myhome.MvcApplication" Language="C#" %>

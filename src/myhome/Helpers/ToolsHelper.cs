@@ -1,0 +1,29 @@
+using System;
+using System.Configuration;
+using System.Net.Configuration;
+using System.Net.Mail;
+using System.Web;
+
+namespace myhome.Helpers
+{
+    public static class ToolsHelper
+    {
+        // Dirección del sitio tal como la pidió el navegador, sin diagonal final
+        public static string UrlOriginal(HttpRequestBase Request)
+        {
+            return Request.Url.GetLeftPart(UriPartial.Authority) + Request.ApplicationPath.TrimEnd('/');
+        }
+
+        // Envía el correo como dice system.net/mailSettings del Web.config
+        public static void SendMail(string to, string subject, string body)
+        {
+            SmtpSection smtp = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+            using (MailMessage mail = new MailMessage(smtp.From, to, subject, body))
+            using (SmtpClient cliente = new SmtpClient())
+            {
+                mail.IsBodyHtml = true;
+                cliente.Send(mail);
+            }
+        }
+    }
+}
