@@ -1,0 +1,17 @@
+using System;
+
+namespace myhome.Models
+{
+    public class Usuarios
+    {
+        public int Id { get; set; }
+        public string CorreoElectronico { get; set; }
+        public string Password { get; set; }
+        public int Rol_Id { get; set; }
+        public bool Activo { get; set; }
+        public DateTime Fecha { get; set; }
+        public string Nombres { get; set; }
+        public string Telefono { get; set; }
+        public string Token { get; set; }
+    }
+}
