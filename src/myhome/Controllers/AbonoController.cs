@@ -327,7 +327,7 @@ namespace myhome.Controllers
                         loLista = loLista.OrderByDescending(c => c.Con_Abonos).ToList();
                         break;
                     case "Fec_Abono":
-                        loLista = loLista.OrderByDescending(c => c.Fec_Abono).ToList();
+                        loLista = loLista.OrderBy(c => c.Fec_Abono).ToList();
                         break;
                     case "Fec_AbonoDesc":
                         loLista = loLista.OrderByDescending(c => c.Fec_Abono).ToList();
