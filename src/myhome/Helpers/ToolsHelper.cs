@@ -14,7 +14,7 @@ namespace myhome.Helpers
             return Request.Url.GetLeftPart(UriPartial.Authority) + Request.ApplicationPath.TrimEnd('/');
         }
 
-        // Envía el correo como dice system.net/mailSettings del Web.config
+        // Envía el correo como dice system.net/mailSettings del Web.config (Mono no toma solo la carpeta de recogida)
         public static void SendMail(string to, string subject, string body)
         {
             SmtpSection smtp = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
@@ -22,6 +22,8 @@ namespace myhome.Helpers
             using (SmtpClient cliente = new SmtpClient())
             {
                 mail.IsBodyHtml = true;
+                cliente.DeliveryMethod = smtp.DeliveryMethod;
+                cliente.PickupDirectoryLocation = smtp.SpecifiedPickupDirectory.PickupDirectoryLocation;
                 cliente.Send(mail);
             }
         }
