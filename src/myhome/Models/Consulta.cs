@@ -1,5 +1,3 @@
-using System;
-
 namespace myhome.Models
 {
     public class rptEdoCuentaColonia
@@ -22,14 +20,14 @@ namespace myhome.Models
     {
         public string Residencia { get; set; }
         public string Tipo_Pago { get; set; }
-        public DateTime Fec_Abono { get; set; }
+        public string Fec_Abono { get; set; }
         public double Imp_Abono { get; set; }
     }
 
     public class rptGastosColonia
     {
         public string Concepto { get; set; }
-        public DateTime Fec_Gasto { get; set; }
+        public string Fec_Gasto { get; set; }
         public double Imp_Gasto { get; set; }
     }
 
@@ -37,7 +35,7 @@ namespace myhome.Models
     {
         public int Id_Aviso { get; set; }
         public string Titulo { get; set; }
-        public DateTime Fec_Aviso { get; set; }
+        public string Fec_Aviso { get; set; }
         public bool Bit_Visto { get; set; }
     }
 
@@ -46,7 +44,7 @@ namespace myhome.Models
         public int Id_Aviso { get; set; }
         public string Titulo { get; set; }
         public string Descripcion { get; set; }
-        public DateTime Fec_Aviso { get; set; }
+        public string Fec_Aviso { get; set; }
     }
 
     public class Marketplace
