@@ -8,7 +8,9 @@
 // Uso: WebApi <puerto> <archivo.db>
 using System.Net;
 using System.Text;
+using System.Globalization;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using Microsoft.Data.Sqlite;
 
 var puerto = args.Length > 0 ? args[0] : "5080";
@@ -39,6 +41,8 @@ if (nueva)
     }
 }
 
+// Los reales siempre con punto decimal (1000.0): el DataSet del sitio toma el tipo de cada columna de su primer renglón
+var opciones = new JsonSerializerOptions { Converters = { new Real() } };
 var listener = new HttpListener();
 listener.Prefixes.Add("http://127.0.0.1:" + puerto + "/");
 listener.Start();
@@ -67,7 +71,7 @@ while (true)
     {
         respuesta = new { result = 0, message = ex.Message, data = (object)null };
     }
-    var bytes = JsonSerializer.SerializeToUtf8Bytes(respuesta);
+    var bytes = JsonSerializer.SerializeToUtf8Bytes(respuesta, opciones);
     ctx.Response.ContentType = "application/json; charset=utf-8";
     ctx.Response.OutputStream.Write(bytes);
     ctx.Response.Close();
@@ -130,3 +134,9 @@ object Valor(JsonElement v) => v.ValueKind switch
     JsonValueKind.False => 0L,
     _ => DBNull.Value
 };
+
+class Real : JsonConverter<double>
+{
+    public override double Read(ref Utf8JsonReader r, Type t, JsonSerializerOptions o) => r.GetDouble();
+    public override void Write(Utf8JsonWriter w, double v, JsonSerializerOptions o) => w.WriteRawValue(v.ToString("0.0###########", CultureInfo.InvariantCulture));
+}
