@@ -46,7 +46,7 @@ dotnet stubs/WebApi/bin/Debug/net10.0/WebApi.dll "$API" "$RUN/webapi.db" > "$RUN
 MONO_IOMAP=all fastcgi-mono-server4 --applications=/:"$RUN/site" --socket=tcp:127.0.0.1:$FCGI > "$RUN/logs/fastcgi.log" 2>&1 &
 nginx -c "$RUN/nginx.conf" &
 for i in $(seq 1 120); do
-    if curl -sf -o /dev/null -m 60 "http://127.0.0.1:$SITIO/"; then break; fi
+    if curl -s -o /dev/null -m 5 "http://127.0.0.1:$API/" && curl -sf -o /dev/null -m 60 "http://127.0.0.1:$SITIO/"; then break; fi
     sleep 1
 done
 echo "myhome: http://127.0.0.1:$SITIO/"
