@@ -5,4 +5,4 @@ cd "$(dirname "$0")"
 dotnet build src/myhome/myhome.csproj -nologo -v q
 dotnet build stubs/WebApi/WebApi.csproj -nologo -v q
 dotnet test tests/myhome.Tests/myhome.Tests.csproj -nologo --logger "console;verbosity=normal" | tee /tmp/myhome-test.log
-echo "$(grep -c '^  Passed ' /tmp/myhome-test.log) passed, $(grep -c '^  Failed ' /tmp/myhome-test.log) failed"
+echo "$(grep -ac '^ *Passed ' /tmp/myhome-test.log) passed, $(grep -ac '^ *Failed ' /tmp/myhome-test.log) failed"

@@ -98,6 +98,7 @@ namespace myhome.Tests
             Assert.Contains("Recuperar clave", n.Get("/Acceso/Recuperar_Clave"));
             Assert.Equal("Salida OK", n.Json(n.Get("/Acceso/Salida")).GetProperty("Message").GetString());
             Assert.Equal(1, sitio.Sql($"SELECT count(*) FROM Sesion WHERE Id_Usuario = {id} AND Fec_Fin IS NOT NULL"));
+            Assert.Equal("/", n.Respuesta("/Acceso/Recuperar_Clave").Headers.Location.OriginalString);
         }
 
         [Fact]

@@ -12,7 +12,13 @@ namespace myhome.BussinesLogic
         public Acceso Valida_Acceso(string usuario, string clave) { return new AccesoDB().Valida_Acceso(usuario, clave); }
         public Acceso Valida_Acceso_Maestro(string usuario, string clave) { return new AccesoDB().Valida_Acceso_Maestro(usuario, clave); }
         public Acceso Datos_Usuario(Acceso entrada) { return new AccesoDB().Datos_Usuario(entrada); }
-        public bool Salida(Acceso entrada) { return new AccesoDB().Salida(entrada); }
+        // Cierra la sesión del usuario en el Web API y en el sitio
+        public bool Salida(Acceso entrada)
+        {
+            bool resultado = new AccesoDB().Salida(entrada);
+            HttpContext.Current.Session.Abandon();
+            return resultado;
+        }
         public bool Cambio_Clave(Acceso entrada, string clave) { return new AccesoDB().Cambio_Clave(entrada, clave); }
     }
 
