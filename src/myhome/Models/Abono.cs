@@ -1,5 +1,3 @@
-using System;
-
 namespace myhome.Models
 {
     public class Abono
@@ -14,7 +12,7 @@ namespace myhome.Models
         public double Imp_Cargo { get; set; }
         public double Imp_Abono { get; set; }
         public double Imp_Saldo { get; set; }
-        public DateTime Fec_Abono { get; set; }
+        public string Fec_Abono { get; set; }
         public string Estatus { get; set; }
         public string Con_Abonos { get; set; }
         public string Archivo { get; set; }
@@ -27,7 +25,7 @@ namespace myhome.Models
         public int Id_Residencia { get; set; }
         public string cbResidenciaadd { get; set; }
         public double Imp_Abono { get; set; }
-        public DateTime Fec_Abono { get; set; }
+        public string Fec_Abono { get; set; }
         public string Estatus { get; set; }
         public string Archivo { get; set; }
     }

@@ -1,5 +1,3 @@
-using System;
-
 namespace myhome.Models
 {
     public class Cita
@@ -7,7 +5,7 @@ namespace myhome.Models
         public int Id_Cita { get; set; }
         public string Nom_Persona { get; set; }
         public string Desc_TipoCita { get; set; }
-        public DateTime Fec_Cita { get; set; }
+        public string Fec_Cita { get; set; }
         public string Hora_Cita { get; set; }
         public string Desc_Motivo { get; set; }
         public string Estatus { get; set; }
@@ -19,7 +17,7 @@ namespace myhome.Models
         public int Id_Cita { get; set; }
         public string Nom_Persona { get; set; }
         public string Desc_TipoCita { get; set; }
-        public DateTime Fec_Cita { get; set; }
+        public string Fec_Cita { get; set; }
         public string Residencia { get; set; }
         public string Fec_Arribo { get; set; }
         public string Fec_Salida { get; set; }
