@@ -13,9 +13,6 @@ namespace myhome.Tests
         // Un residente nuevo con su colonia y residencia, ya firmado (clave admin123: la cifrada del admin)
         private Navegador Residente()
         {
-            // start.sh avisa antes de que el Web API cree su base y de que mono atienda: se espera a que el admin entre
-            for (int i = 0; i < 120 && !sitio.Navegador().Post("/Acceso/Index", ("usuario", "admin"), ("clave", "admin123")).Contains("Home_AdminGral"); i++)
-                Thread.Sleep(1000);
             string u = "res" + Guid.NewGuid().ToString("N").Substring(0, 10);
             sitio.Sql($@"INSERT INTO Colonia (Nom_Colonia) VALUES ('Col {u}');
                 INSERT INTO Residencia (Id_Colonia, Nom_Residencia) VALUES (last_insert_rowid(), 'Casa {u}');

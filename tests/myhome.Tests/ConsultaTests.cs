@@ -15,8 +15,6 @@ namespace myhome.Tests
         private Navegador Colonia()
         {
             var nav = sitio.Navegador();
-            // start.sh avisa antes de que el sitio responda (502) y de que el Web API cree sus tablas
-            while (nav.Respuesta("/").StatusCode != System.Net.HttpStatusCode.OK) System.Threading.Thread.Sleep(500);
             var n = "col" + System.Guid.NewGuid().ToString("N").Substring(0, 10);
             col = sitio.Sql($"INSERT INTO Colonia (Nom_Colonia) VALUES ('{n}'); SELECT last_insert_rowid();");
             b = sitio.Sql($"INSERT INTO Residencia (Id_Colonia, Nom_Residencia) VALUES ({col}, 'A'), ({col}, 'B'); SELECT last_insert_rowid();");
