@@ -13,13 +13,10 @@ namespace myhome.Tests
         // Colonia con su administrador (entra), residencias r1<t> y r2<t> con un cargo de 1000 cada una
         private (Navegador n, long r1, long r2, long c1, long c2) Datos(string t)
         {
-            long col = sitio.Sql($"INSERT INTO Colonia (Nom_Colonia) VALUES ('{t}'); SELECT last_insert_rowid();");
-            sitio.Sql($"INSERT INTO Usuario (Login_Usuario, Clave_Usuario, Bit_Admin_Col, Id_Colonia) VALUES ('adm{t}', '/OGwKcYqAL1ryb0YVZ/00w==', 1, {col})");
+            var n = sitio.AdminColonia(out long col);
             long R(string r) => sitio.Sql($"INSERT INTO Residencia (Id_Colonia, Nom_Residencia, eMail) VALUES ({col}, '{r}', '{r}@x.mx'); SELECT last_insert_rowid();");
             long C(long r) => sitio.Sql($"INSERT INTO Cargo (Id_Residencia, Id_Tipo_Cargo, Imp_Cargo) VALUES ({r}, 1, 1000); SELECT last_insert_rowid();");
             long r1 = R("r1" + t), r2 = R("r2" + t);
-            var n = sitio.Navegador();
-            n.Entrar("adm" + t, "admin123");
             return (n, r1, r2, C(r1), C(r2));
         }
 

@@ -31,11 +31,10 @@ namespace myhome.Tests
             Assert.Equal("/", r.Headers.Location.OriginalString);
         }
 
-        private const string Cifrada = "/OGwKcYqAL1ryb0YVZ/00w=="; // admin123 cifrada
         private static string Unico() => Guid.NewGuid().ToString("N").Substring(0, 8);
         private string Texto(JsonElement r) => r.GetProperty("responseText").GetString();
         private long Usuario(string login, string bits) =>
-            sitio.Sql($"INSERT INTO Usuario (Login_Usuario, Clave_Usuario, {bits}) VALUES ('{login}', '{Cifrada}', 1); SELECT last_insert_rowid();");
+            sitio.Sql($"INSERT INTO Usuario (Login_Usuario, Clave_Usuario, {bits}) VALUES ('{login}', '{Sitio.Cifrada}', 1); SELECT last_insert_rowid();");
 
         // Residencia nueva con su usuario maestro, que entra y registra al residente; regresa el navegador y la respuesta
         private (Navegador, long, JsonElement) Primer_Ingreso(string maestro, string login)

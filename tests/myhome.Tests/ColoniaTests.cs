@@ -36,13 +36,10 @@ namespace myhome.Tests
         private Navegador Directorio(int tipo, params (string, string, int, int, int)[] residentes)
         {
             string t = Guid.NewGuid().ToString("N");
-            long col = sitio.Sql($"INSERT INTO Colonia (Nom_Colonia, Id_TipoColonia) VALUES ('D{t}', {tipo}); SELECT last_insert_rowid();");
-            sitio.Sql($"INSERT INTO Usuario (Login_Usuario, Clave_Usuario, Bit_Admin_Col, Id_Colonia) VALUES ('a{t}', '/OGwKcYqAL1ryb0YVZ/00w==', 1, {col})");
+            var n = sitio.AdminColonia(out long col, tipo);
             foreach (var (nom, calle, ext, dpto, piso) in residentes)
                 sitio.Sql($"INSERT INTO Residencia (Id_Colonia, Calle, No_Externo, No_Dpto, No_Piso) VALUES ({col}, '{calle}', {ext}, {dpto}, {piso}); " +
                     $"INSERT INTO Usuario (Login_Usuario, Bit_Residente, Id_Residencia, Nombre) VALUES ('{nom}{t}', 1, last_insert_rowid(), '{nom}')");
-            var n = sitio.Navegador();
-            n.Entrar("a" + t, "admin123");
             return n;
         }
         private static string Orden(string html) => string.Join(",", Regex.Matches(html, "<tr> <td>(\\w+)</td>").Select(m => m.Groups[1].Value));

@@ -14,13 +14,9 @@ namespace myhome.Tests
         // Una colonia nueva con las residencias A y B, y su administrador adentro
         private Navegador Colonia()
         {
-            var nav = sitio.Navegador();
-            var n = "col" + System.Guid.NewGuid().ToString("N").Substring(0, 10);
-            col = sitio.Sql($"INSERT INTO Colonia (Nom_Colonia) VALUES ('{n}'); SELECT last_insert_rowid();");
+            var nav = sitio.AdminColonia(out col);
             b = sitio.Sql($"INSERT INTO Residencia (Id_Colonia, Nom_Residencia) VALUES ({col}, 'A'), ({col}, 'B'); SELECT last_insert_rowid();");
             a = b - 1;
-            sitio.Sql($"INSERT INTO Usuario (Login_Usuario, Clave_Usuario, Bit_Admin_Col, Id_Colonia) VALUES ('{n}', '/OGwKcYqAL1ryb0YVZ/00w==', 1, {col});");
-            nav.Entrar(n, "admin123");
             return nav;
         }
 

@@ -11,11 +11,8 @@ namespace myhome.Tests
         // Administrador de una colonia nueva con una residencia; regresa el navegador ya dentro
         private Navegador AdminColonia(string login, out long residencia)
         {
-            long col = sitio.Sql($"INSERT INTO Colonia (Nom_Colonia, Id_TipoColonia) VALUES ('Col {login}', 1); SELECT last_insert_rowid();");
+            var n = sitio.AdminColonia(out long col);
             residencia = sitio.Sql($"INSERT INTO Residencia (Id_Colonia, Nom_Residencia) VALUES ({col}, 'Casa {login}'); SELECT last_insert_rowid();");
-            sitio.Sql($"INSERT INTO Usuario (Login_Usuario, Clave_Usuario, Bit_Admin_Col, Id_Colonia) VALUES ('{login}', '/OGwKcYqAL1ryb0YVZ/00w==', 1, {col})");
-            var n = sitio.Navegador();
-            Assert.Equal("/Home_AdminCol", n.Entrar(login, "admin123").GetProperty("Message").GetString());
             return n;
         }
 

@@ -45,6 +45,19 @@ namespace myhome.Tests
         public string[] Correos() => Directory.GetFiles(Path.Combine(Carpeta, "correo"), "*.eml").Select(File.ReadAllText).ToArray();
 
         public Navegador Navegador() => new Navegador(Url);
+
+        public const string Cifrada = "/OGwKcYqAL1ryb0YVZ/00w=="; // admin123 cifrada con CCryptorEngine
+
+        // Una colonia nueva del tipo dado y su administrador, que entra con admin123
+        public Navegador AdminColonia(out long colonia, int tipo = 1)
+        {
+            string t = Guid.NewGuid().ToString("N");
+            colonia = Sql($"INSERT INTO Colonia (Nom_Colonia, Id_TipoColonia) VALUES ('Col {t}', {tipo}); SELECT last_insert_rowid();");
+            Sql($"INSERT INTO Usuario (Login_Usuario, Clave_Usuario, Bit_Admin_Col, Id_Colonia) VALUES ('adm{t}', '{Cifrada}', 1, {colonia})");
+            var n = Navegador();
+            Assert.Equal("/Home_AdminCol", n.Entrar("adm" + t, "admin123").GetProperty("Message").GetString());
+            return n;
+        }
     }
 
     public class Navegador
