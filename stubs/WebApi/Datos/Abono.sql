@@ -8,7 +8,7 @@ CREATE TABLE Abono (Id_Abono INTEGER PRIMARY KEY, Id_Cnsc_Cargo INTEGER, Id_Resi
     Imp_Abono REAL, Fec_Abono TEXT, Estatus TEXT, Archivo TEXT);
 -- Cada cargo con lo abonado (autorizado), su saldo y la fecha de su último abono autorizado
 CREATE VIEW Cargo_Saldo AS
-SELECT c.Id_Cnsc_Cargo, c.Id_Residencia, r.Id_Colonia, r.Nom_Residencia AS cbResidenciaadd, t.DescCombo AS cbTipo_Cargoadd,
+SELECT c.Id_Cnsc_Cargo, c.Id_Residencia, r.Id_Colonia, r.Nom_Residencia AS cbResidenciaadd, c.Id_Tipo_Cargo, t.DescCombo AS cbTipo_Cargoadd, c.Fec_Cargo,
     c.Imp_Cargo, TOTAL(a.Imp_Abono) AS Imp_Abono, ROUND(c.Imp_Cargo - TOTAL(a.Imp_Abono), 2) AS Imp_Saldo, MAX(a.Fec_Abono) AS Fec_Abono,
     CASE WHEN COUNT(a.Id_Abono) = 0 THEN 'Pendiente' WHEN c.Imp_Cargo > TOTAL(a.Imp_Abono) THEN 'Parcial' ELSE 'Pagado' END AS Estatus,
     CASE WHEN COUNT(a.Id_Abono) = 0 THEN 'No' ELSE 'Sí' END AS Con_Abonos

@@ -4,25 +4,20 @@
 CREATE TABLE Gasto (Id_Gasto INTEGER PRIMARY KEY, Id_Colonia INTEGER, Concepto TEXT, Fec_Gasto TEXT, Imp_Gasto REAL);
 
 -- @ECC
--- Cargos del mes por tipo, con sus abonos autorizados (Estatus 3) y su saldo
-SELECT COALESCE(t.DescCombo, '') AS Tipo_Cargo, printf('%.2f', SUM(c.Imp_Cargo)) AS Imp_Cargo,
-    printf('%.2f', SUM(c.Pagado)) AS Imp_Abono, printf('%.2f', SUM(c.Imp_Cargo - c.Pagado)) AS Imp_Saldo
-FROM (SELECT ca.Id_Tipo_Cargo, ca.Imp_Cargo,
-        (SELECT COALESCE(SUM(a.Imp_Abono), 0) FROM Abono a WHERE a.Id_Cnsc_Cargo = ca.Id_Cnsc_Cargo AND a.Estatus = '3') AS Pagado
-    FROM Cargo ca JOIN Residencia r ON r.Id_Residencia = ca.Id_Residencia
-    WHERE r.Id_Colonia = (SELECT Id_Colonia FROM Usuario WHERE uId_Usuario = @Id_Usuario)
-        AND substr(ca.Fec_Cargo, 1, 7) = printf('%04d-%02d', @Anio, @Mes)) c
-    LEFT JOIN Catalogo t ON t.Catalogo = 'Tipo_Cargo' AND t.IdCombo = c.Id_Tipo_Cargo
-GROUP BY c.Id_Tipo_Cargo ORDER BY c.Id_Tipo_Cargo;
+-- Cargos del mes por tipo, con sus abonos autorizados y su saldo (vista Cargo_Saldo de Abono.sql)
+SELECT COALESCE(cbTipo_Cargoadd, '') AS Tipo_Cargo, printf('%.2f', SUM(Imp_Cargo)) AS Imp_Cargo,
+    printf('%.2f', SUM(Imp_Abono)) AS Imp_Abono, printf('%.2f', SUM(Imp_Saldo)) AS Imp_Saldo
+FROM Cargo_Saldo
+WHERE Id_Colonia = (SELECT Id_Colonia FROM Usuario WHERE uId_Usuario = @Id_Usuario)
+    AND substr(Fec_Cargo, 1, 7) = printf('%04d-%02d', @Anio, @Mes)
+GROUP BY Id_Tipo_Cargo ORDER BY Id_Tipo_Cargo;
 
 -- @ECR
 -- Lo mismo por residencia (el residente ve sólo la suya)
-SELECT r.Nom_Residencia AS Residencia, printf('%.2f', COALESCE(SUM(c.Imp_Cargo), 0)) AS Imp_Cargo,
-    printf('%.2f', COALESCE(SUM(c.Pagado), 0)) AS Imp_Abono, printf('%.2f', COALESCE(SUM(c.Imp_Cargo - c.Pagado), 0)) AS Imp_Saldo
+SELECT r.Nom_Residencia AS Residencia, printf('%.2f', TOTAL(c.Imp_Cargo)) AS Imp_Cargo,
+    printf('%.2f', TOTAL(c.Imp_Abono)) AS Imp_Abono, printf('%.2f', TOTAL(c.Imp_Saldo)) AS Imp_Saldo
 FROM Residencia r JOIN Usuario u ON u.uId_Usuario = @Id_Usuario
-    LEFT JOIN (SELECT ca.Id_Residencia, ca.Imp_Cargo,
-            (SELECT COALESCE(SUM(a.Imp_Abono), 0) FROM Abono a WHERE a.Id_Cnsc_Cargo = ca.Id_Cnsc_Cargo AND a.Estatus = '3') AS Pagado
-        FROM Cargo ca WHERE substr(ca.Fec_Cargo, 1, 7) = printf('%04d-%02d', @Anio, @Mes)) c ON c.Id_Residencia = r.Id_Residencia
+    LEFT JOIN Cargo_Saldo c ON c.Id_Residencia = r.Id_Residencia AND substr(c.Fec_Cargo, 1, 7) = printf('%04d-%02d', @Anio, @Mes)
 WHERE r.Id_Colonia = u.Id_Colonia AND (u.Bit_Admin_Col = 1 OR r.Id_Residencia = u.Id_Residencia)
 GROUP BY r.Id_Residencia ORDER BY r.Nom_Residencia;
 
@@ -70,9 +65,8 @@ SELECT
         AND NOT EXISTS (SELECT 1 FROM Aviso_Visto v WHERE v.Id_Aviso = a.Id_Aviso AND v.Id_Usuario = u.uId_Usuario)) AS Avisos_No_Vistos,
     (SELECT COUNT(*) FROM Anuncio a WHERE a.Id_Colonia = u.Id_Colonia
         AND NOT EXISTS (SELECT 1 FROM Anuncio_Visto v WHERE v.Id_Anuncio = a.Id_Anuncio AND v.Id_Usuario = u.uId_Usuario)) AS Anuncios_No_Vistos,
-    (SELECT COUNT(*) FROM Cargo c JOIN Residencia r ON r.Id_Residencia = c.Id_Residencia
-        WHERE r.Id_Colonia = u.Id_Colonia AND (u.Bit_Admin_Col + u.Bit_Caseta > 0 OR r.Id_Residencia = u.Id_Residencia)
-        AND c.Imp_Cargo > (SELECT COALESCE(SUM(a.Imp_Abono), 0) FROM Abono a WHERE a.Id_Cnsc_Cargo = c.Id_Cnsc_Cargo AND a.Estatus = '3')) AS Pagos_Pendientes,
+    (SELECT COUNT(*) FROM Cargo_Saldo c WHERE c.Id_Colonia = u.Id_Colonia
+        AND (u.Bit_Admin_Col + u.Bit_Caseta > 0 OR c.Id_Residencia = u.Id_Residencia) AND c.Imp_Saldo > 0) AS Pagos_Pendientes,
     (SELECT COUNT(*) FROM Cita c WHERE c.Estatus = 'En proceso' AND c.Id_Colonia = u.Id_Colonia
         AND (u.Bit_Admin_Col + u.Bit_Caseta > 0 OR c.Id_Residencia = u.Id_Residencia)) AS Visitas_En_Proceso
 FROM Usuario u WHERE u.uId_Usuario = @Id_Usuario;
