@@ -13,23 +13,17 @@ namespace myhome.Controllers
         }
     }
 
-    public class Home_AdminGralController : Controller
+    // La página de inicio de un rol: sólo con sesión
+    public abstract class Home_RolController : Controller
     {
         public ActionResult Index() { return SessionHelper.DatosEntrada() == null ? (ActionResult)RedirectToAction("Index", "Acceso") : View(); }
     }
 
-    public class Home_AdminColController : Controller
-    {
-        public ActionResult Index() { return SessionHelper.DatosEntrada() == null ? (ActionResult)RedirectToAction("Index", "Acceso") : View(); }
-    }
+    public class Home_AdminGralController : Home_RolController { }
 
-    public class Home_ResidenteController : Controller
-    {
-        public ActionResult Index() { return SessionHelper.DatosEntrada() == null ? (ActionResult)RedirectToAction("Index", "Acceso") : View(); }
-    }
+    public class Home_AdminColController : Home_RolController { }
 
-    public class Home_CasetaController : Controller
-    {
-        public ActionResult Index() { return SessionHelper.DatosEntrada() == null ? (ActionResult)RedirectToAction("Index", "Acceso") : View(); }
-    }
+    public class Home_ResidenteController : Home_RolController { }
+
+    public class Home_CasetaController : Home_RolController { }
 }
