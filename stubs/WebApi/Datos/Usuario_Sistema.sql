@@ -1,35 +1,33 @@
 -- Sustituto del Web API: entidad Usuario_Sistema (api/Usuario_Sistema/Usuario_Sistema_pUP), los usuarios que entran por Acceso
 -- (tablas Usuario y Usuario_Archivo de Acceso.sql). Las listas dan: Table los usuarios, Table1 documentos (A), Table2 fotos (F),
 -- Table3 gafetes (G). Texto_Acceso + la clave descifrada es el código de Acceso/Acceso_Vigilante: "USUARIO|<id>|<login>|<clave>".
+-- @Esquema
+-- Cada usuario con el nombre de su puesto y de su colonia, y su texto de acceso (sin la clave)
+CREATE VIEW Usuario_Datos AS
+SELECT u.*, COALESCE(p.DescCombo, '') AS Nom_Puesto, COALESCE(c.Nom_Colonia, '') AS Nom_Colonia,
+    'USUARIO|' || u.uId_Usuario || '|' || u.Login_Usuario || '|' AS Texto_Acceso
+FROM Usuario u LEFT JOIN Catalogo p ON p.Catalogo = 'Puesto' AND p.IdCombo = u.Id_Cnsc_Puesto LEFT JOIN Colonia c ON c.Id_Colonia = u.Id_Colonia;
+
 -- @L
-SELECT u.*, COALESCE(p.DescCombo, '') AS Nom_Puesto, COALESCE(c.Nom_Colonia, '') AS Nom_Colonia
-FROM Usuario u LEFT JOIN Catalogo p ON p.Catalogo = 'Puesto' AND p.IdCombo = u.Id_Cnsc_Puesto LEFT JOIN Colonia c ON c.Id_Colonia = u.Id_Colonia
-ORDER BY u.uId_Usuario;
+SELECT * FROM Usuario_Datos ORDER BY uId_Usuario;
 SELECT Id_Usuario, Ruta_Archivo FROM Usuario_Archivo WHERE Tipo = 'A';
 SELECT Id_Usuario, Ruta_Archivo FROM Usuario_Archivo WHERE Tipo = 'F';
 SELECT Id_Usuario, Ruta_Archivo FROM Usuario_Archivo WHERE Tipo = 'G';
 
 -- @LC
-SELECT u.*, COALESCE(p.DescCombo, '') AS Nom_Puesto, COALESCE(c.Nom_Colonia, '') AS Nom_Colonia,
-    'USUARIO|' || u.uId_Usuario || '|' || u.Login_Usuario || '|' AS Texto_Acceso
-FROM Usuario u LEFT JOIN Catalogo p ON p.Catalogo = 'Puesto' AND p.IdCombo = u.Id_Cnsc_Puesto LEFT JOIN Colonia c ON c.Id_Colonia = u.Id_Colonia
-WHERE u.Bit_Caseta = 1 ORDER BY u.uId_Usuario;
+SELECT * FROM Usuario_Datos WHERE Bit_Caseta = 1 ORDER BY uId_Usuario;
 SELECT a.Id_Usuario, a.Ruta_Archivo FROM Usuario_Archivo a JOIN Usuario u ON u.uId_Usuario = a.Id_Usuario AND u.Bit_Caseta = 1 WHERE a.Tipo = 'A';
 SELECT a.Id_Usuario, a.Ruta_Archivo FROM Usuario_Archivo a JOIN Usuario u ON u.uId_Usuario = a.Id_Usuario AND u.Bit_Caseta = 1 WHERE a.Tipo = 'F';
 SELECT a.Id_Usuario, a.Ruta_Archivo FROM Usuario_Archivo a JOIN Usuario u ON u.uId_Usuario = a.Id_Usuario AND u.Bit_Caseta = 1 WHERE a.Tipo = 'G';
 
 -- @LP
-SELECT u.*, COALESCE(p.DescCombo, '') AS Nom_Puesto, COALESCE(c.Nom_Colonia, '') AS Nom_Colonia
-FROM Usuario u LEFT JOIN Catalogo p ON p.Catalogo = 'Puesto' AND p.IdCombo = u.Id_Cnsc_Puesto LEFT JOIN Colonia c ON c.Id_Colonia = u.Id_Colonia
-WHERE u.uId_Usuario = @uId_Usuario;
+SELECT * FROM Usuario_Datos WHERE uId_Usuario = @uId_Usuario;
 SELECT Id_Usuario, Ruta_Archivo FROM Usuario_Archivo WHERE Tipo = 'A' AND Id_Usuario = @uId_Usuario;
 SELECT Id_Usuario, Ruta_Archivo FROM Usuario_Archivo WHERE Tipo = 'F' AND Id_Usuario = @uId_Usuario;
 SELECT Id_Usuario, Ruta_Archivo FROM Usuario_Archivo WHERE Tipo = 'G' AND Id_Usuario = @uId_Usuario;
 
 -- @LPC
-SELECT u.*, COALESCE(p.DescCombo, '') AS Nom_Puesto, COALESCE(c.Nom_Colonia, '') AS Nom_Colonia
-FROM Usuario u LEFT JOIN Catalogo p ON p.Catalogo = 'Puesto' AND p.IdCombo = u.Id_Cnsc_Puesto LEFT JOIN Colonia c ON c.Id_Colonia = u.Id_Colonia
-WHERE u.uId_Usuario = @uId_Usuario AND u.Bit_Caseta = 1;
+SELECT * FROM Usuario_Datos WHERE uId_Usuario = @uId_Usuario AND Bit_Caseta = 1;
 SELECT Id_Usuario, Ruta_Archivo FROM Usuario_Archivo WHERE Tipo = 'A' AND Id_Usuario = @uId_Usuario;
 SELECT Id_Usuario, Ruta_Archivo FROM Usuario_Archivo WHERE Tipo = 'F' AND Id_Usuario = @uId_Usuario;
 SELECT Id_Usuario, Ruta_Archivo FROM Usuario_Archivo WHERE Tipo = 'G' AND Id_Usuario = @uId_Usuario;
