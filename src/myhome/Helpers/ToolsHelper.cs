@@ -14,9 +14,10 @@ namespace myhome.Helpers
             return Request.Url.GetLeftPart(UriPartial.Authority) + Request.ApplicationPath.TrimEnd('/');
         }
 
-        // Envía el correo como dice system.net/mailSettings del Web.config (Mono no toma solo la carpeta de recogida)
+        // Envía el correo como dice system.net/mailSettings del Web.config (Mono no toma solo la carpeta de recogida); sin dirección no envía nada
         public static void SendMail(string to, string subject, string body)
         {
+            if (string.IsNullOrEmpty(to)) return;
             SmtpSection smtp = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
             using (MailMessage mail = new MailMessage(smtp.From, to, subject, body))
             using (SmtpClient cliente = new SmtpClient())

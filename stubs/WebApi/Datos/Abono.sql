@@ -53,11 +53,11 @@ SELECT * FROM Abono_Cargo WHERE Id_Abono = @Id_Abono;
 -- Estatus '1': capturado por autorizar; si no, el abono del administrador queda autorizado. Sin fecha: ahora.
 INSERT INTO Abono (Id_Cnsc_Cargo, Id_Residencia, Id_Tipo_Pago, Imp_Abono, Fec_Abono, Estatus, Archivo)
 VALUES (@Id_Cnsc_Cargo, @Id_Residencia, @Id_Tipo_Pago, @Imp_Abono,
-    CASE WHEN @Fec_Abono < '1900' THEN datetime('now', 'localtime') ELSE datetime(@Fec_Abono) END,
+    CASE WHEN COALESCE(@Fec_Abono, '') < '1900' THEN datetime('now', 'localtime') ELSE datetime(@Fec_Abono) END,
     CASE WHEN @Estatus = '1' THEN '1' ELSE '3' END, @Archivo);
 -- @U
 UPDATE Abono SET Id_Cnsc_Cargo = @Id_Cnsc_Cargo, Id_Residencia = @Id_Residencia, Id_Tipo_Pago = @Id_Tipo_Pago, Imp_Abono = @Imp_Abono,
-    Fec_Abono = CASE WHEN @Fec_Abono < '1900' THEN Fec_Abono ELSE datetime(@Fec_Abono) END, Archivo = COALESCE(@Archivo, Archivo)
+    Fec_Abono = CASE WHEN COALESCE(@Fec_Abono, '') < '1900' THEN Fec_Abono ELSE datetime(@Fec_Abono) END, Archivo = COALESCE(@Archivo, Archivo)
 WHERE Id_Abono = @Id_Abono;
 -- @D
 DELETE FROM Abono WHERE Id_Abono = @Id_Abono;
