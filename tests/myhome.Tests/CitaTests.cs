@@ -46,6 +46,10 @@ namespace myhome.Tests
             Assert.Matches($@"<td>{b}</td>\s*<td>Beto Dos</td>\s*<td>Servicio</td>", lista);
             foreach (var p in new[] { "Pantalla_Cita_Nueva", "Pantalla_Visitas", "Pantalla_Visitas_Vigentes" })
                 Assert.Contains($"Cita {a}:", n.Get("/Cita/" + p));
+            sitio.Sql($"INSERT INTO Usuario (Login_Usuario, Clave_Usuario, Bit_Caseta, Id_Colonia) SELECT 'cas{a}', '{Sitio.Cifrada}', 1, Id_Colonia FROM Cita WHERE Id_Cita = {a}");
+            var caseta = sitio.Navegador();
+            caseta.Entrar("cas" + a, "admin123");
+            Assert.Contains($"Cita {b}:", caseta.Get("/Cita/Pantalla_Visitas_Vigentes"));
             foreach (int id in new[] { a, b })
             {
                 // La liga de la lista baja el JPEG que la visita registró

@@ -33,11 +33,13 @@ SELECT last_insert_rowid() AS Id_Cita WHERE changes() = 1;
 UPDATE Cita SET Archivo = @Archivo WHERE Id_Cita = @Id_Cita AND Id_Usuario = @Id_Usuario;
 
 -- @L
--- Las visitas del usuario y cuántas siguen en proceso
+-- Las visitas y cuántas siguen en proceso: como en Consulta @CNT, el administrador de la colonia y la caseta ven toda la colonia;
+-- el residente, las suyas
 SELECT c.Id_Cita, c.Nom_Persona, t.DescCombo AS Desc_TipoCita, c.Fec_Cita, c.Hora_Cita, c.Desc_Motivo, c.Estatus, c.Archivo
-FROM Cita c LEFT JOIN Catalogo t ON t.Catalogo = 'Tipo_Cita' AND t.IdCombo = c.Id_TipoCita
-WHERE c.Id_Usuario = @Id_Usuario AND c.Estatus <> 'Captura' ORDER BY c.Id_Cita DESC;
-SELECT COUNT(*) AS Total_Enproceso FROM Cita WHERE Id_Usuario = @Id_Usuario AND Estatus = 'En proceso';
+FROM Cita c JOIN Usuario u ON u.uId_Usuario = @Id_Usuario LEFT JOIN Catalogo t ON t.Catalogo = 'Tipo_Cita' AND t.IdCombo = c.Id_TipoCita
+WHERE (c.Id_Usuario = u.uId_Usuario OR u.Bit_Admin_Col + u.Bit_Caseta > 0 AND c.Id_Colonia = u.Id_Colonia) AND c.Estatus <> 'Captura' ORDER BY c.Id_Cita DESC;
+SELECT COUNT(*) AS Total_Enproceso FROM Cita c JOIN Usuario u ON u.uId_Usuario = @Id_Usuario
+WHERE (c.Id_Usuario = u.uId_Usuario OR u.Bit_Admin_Col + u.Bit_Caseta > 0 AND c.Id_Colonia = u.Id_Colonia) AND c.Estatus = 'En proceso';
 
 -- @ENC
 -- El encabezado en captura del usuario; se abre uno si no hay
