@@ -35,6 +35,7 @@ namespace myhome.Tests
             sitio.Sql("INSERT INTO Empleado (Id_Colonia, Nombre) VALUES (-1, 'EmpAjeno')");
             Assert.Equal("Se ingreso la información", n.Json(n.Post("/Empleado/Add", ("Nombre", "EmpUno"), ("Puesto", "Jardinero"), ("Id_Residencia", res.ToString()))).GetProperty("Message").GetString());
             n.Post("/Empleado/Add", ("Nombre", "EmpDos"), ("Id_Residencia", "0"));
+            Assert.False(n.Json(sitio.Navegador().Post("/Empleado/Add", ("Nombre", "EmpSinSesion"))).GetProperty("IsSuccess").GetBoolean());
             long id = sitio.Sql("SELECT Id_Empleado FROM Empleado WHERE Nombre = 'EmpUno'");
 
             string lista = n.Get("/Empleado/Pantalla_Empleado");

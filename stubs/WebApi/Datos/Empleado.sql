@@ -19,6 +19,7 @@ WHERE e.Id_Empleado = @Id_Empleado AND e.Id_Colonia = (SELECT Id_Colonia FROM Us
 -- @I
 INSERT INTO Empleado (Id_Colonia, Nombre, Ap_Paterno, Ap_Materno, Puesto, Id_Residencia, Telefono_Celular, Foto)
 SELECT Id_Colonia, @Nombre, @Ap_Paterno, @Ap_Materno, @Puesto, @Id_Residencia, @Telefono_Celular, @Foto FROM Usuario WHERE uId_Usuario = @Id_Usuario;
+SELECT 'No existe el usuario de la sesión' AS ERROR WHERE changes() = 0;
 SELECT last_insert_rowid() AS Id_Empleado;
 
 -- @GF
