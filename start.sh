@@ -13,7 +13,7 @@ rm -rf "$RUN/site" "$RUN/tmp"
 mkdir -p "$RUN/correo" "$RUN/logs" "$RUN/tmp"
 cp -r src/myhome "$RUN/site"
 rm -rf "$RUN/site/obj"
-sed -i -e "s#http://127.0.0.1:5080/#http://127.0.0.1:$API/#" -e "s#/tmp/myhome/correo#$RUN/correo#" "$RUN/site/Web.config"
+sed -i -e "s#http://127.0.0.1:5080/#http://127.0.0.1:$API/#" -e "s#/tmp/myhome/correo#$RUN/correo#" -e "s#/tmp/myhome/logs#$RUN/logs#" "$RUN/site/Web.config"
 cat > "$RUN/nginx.conf" <<EOF
 user root;
 daemon off;

@@ -39,7 +39,7 @@ namespace myhome.Tests
             var n = sitio.AdminColonia(out long col, tipo);
             foreach (var (nom, calle, ext, dpto, piso) in residentes)
                 sitio.Sql($"INSERT INTO Residencia (Id_Colonia, Calle, No_Externo, No_Dpto, No_Piso) VALUES ({col}, '{calle}', {ext}, {dpto}, {piso}); " +
-                    $"INSERT INTO Usuario (Login_Usuario, Bit_Residente, Id_Residencia, Nombre) VALUES ('{nom}{t}', 1, last_insert_rowid(), '{nom}')");
+                    $"INSERT INTO Usuario (Login_Usuario, Clave_Usuario, Bit_Residente, Id_Residencia, Nombre) VALUES ('{nom}{t}', '{Sitio.Cifrada}', 1, last_insert_rowid(), '{nom}')");
             return n;
         }
         private static string Orden(string html) => string.Join(",", Regex.Matches(html, "<tr> <td>(\\w+)</td>").Select(m => m.Groups[1].Value));

@@ -40,9 +40,15 @@ namespace myhome.Tests
             Assert.Equal("/Home_Caseta", Mensaje(v, v.Post("/Acceso/Acceso_Vigilante", ("codigo", texto))));
             Assert.Equal(System.Net.HttpStatusCode.OK, v.Respuesta("/Home_Caseta").StatusCode);
 
+            sitio.Sql($"INSERT INTO Usuario_Archivo VALUES ({id}, 'A', 'Residente_a9.pdf')");
+            var forma = new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 1, 2 }), "file", "ine.pdf" } };
+            string doc = n.Json(n.Cliente.PostAsync("/Usuario_Sistema/FileUpload", forma).Result.Content.ReadAsStringAsync().Result).GetProperty("nombre").GetString();
+            Assert.Matches(@"^User_\d+\.pdf$", doc);
             Assert.Equal("Se actualizó la información", Mensaje(n, n.Post("/Usuario_Sistema/Modify", ("uId_Usuario_mod", id.ToString()), ("Login_Usuario", "usr_cas1"),
-                ("Clave_Usuario", "cl4ve"), ("radios_g1_mod", "4"), ("Nombre", "UsrCasetaBis"))));
-            Assert.Equal("UsrCasetaBis", n.Json(n.Get("/Usuario_Sistema/Dato_Usuario_Sistema?ID=" + id))[0].GetProperty("Nombre").GetString());
+                ("Clave_Usuario", "cl4ve"), ("radios_g1_mod", "4"), ("Nombre", "UsrCasetaBis"), ("Archivos_IMG_mod", "|/Imagenes/" + doc))));
+            datos = n.Json(n.Get("/Usuario_Sistema/Dato_Usuario_Sistema?ID=" + id))[0];
+            Assert.Equal("UsrCasetaBis", datos.GetProperty("Nombre").GetString());
+            Assert.Equal($"|/Imagenes/Residente_a9.pdf|/Imagenes/{doc}", datos.GetProperty("Archivos_IMG_add").GetString());
 
             Assert.Equal("No existe la información a eliminar", Mensaje(n, n.Post("/Usuario_Sistema/Delete", ("ID", "0"))));
             n.Post("/Usuario_Sistema/Delete", ("ID", id.ToString()));

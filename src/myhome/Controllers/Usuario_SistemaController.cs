@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
+using System.Web;
 using System.Web.Mvc;
 
 namespace myhome.Controllers
@@ -90,6 +91,28 @@ namespace myhome.Controllers
             string Nombre = "GafeteUsuario_" + Id_Usuario + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".jpg";
             bmp.Save(UrlRutaImagenes + Nombre, System.Drawing.Imaging.ImageFormat.Jpeg);
             return Nombre;
+        }
+
+        // Documento del usuario: User_<fecha><ext> en Archivo_Imagen; Registrar y Actualizar guardan los nombres con "User"
+        [HttpPost]
+        public ActionResult FileUpload(HttpPostedFileBase[] file)
+        {
+            string _NombreArchivo = "";
+            try
+            {
+                string UrlRutaImagenes = Server.MapPath("~" + ConfigurationManager.AppSettings["Archivo_Imagen"].ToString());
+                Directory.CreateDirectory(UrlRutaImagenes);
+                foreach (var oFile in file)
+                {
+                    _NombreArchivo = "User_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Path.GetExtension(oFile.FileName);
+                    oFile.SaveAs(UrlRutaImagenes + _NombreArchivo);
+                }
+            }
+            catch (Exception ex)
+            {
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
+            }
+            return Json(new { success = true, nombre = _NombreArchivo });
         }
 
         public ActionResult Add()

@@ -49,7 +49,8 @@ UPDATE Usuario SET Login_Usuario = @Login_Usuario, Clave_Usuario = @Clave_Usuari
     Bit_Residente = @Bit_Residente, Bit_Caseta = @Bit_Caseta, Nombre = @Nombre, Ap_Paterno = @Ap_Paterno, Ap_Materno = @Ap_Materno, eMail = @eMail,
     Telefono_Fijo = @Telefono_Fijo, Telefono_Celular = @Telefono_Celular, Id_Cnsc_Puesto = NULLIF(@Id_Cnsc_Puesto, 0), Id_Colonia = NULLIF(@Id_Colonia, 0)
 WHERE uId_Usuario = @uId_Usuario;
-DELETE FROM Usuario_Archivo WHERE Id_Usuario = @uId_Usuario AND Tipo = 'A';
+-- Sólo los documentos "User" que Actualizar manda; el del 1er ingreso (Residente_…) se queda
+DELETE FROM Usuario_Archivo WHERE Id_Usuario = @uId_Usuario AND Tipo = 'A' AND instr(Ruta_Archivo, 'User') > 0;
 WITH RECURSIVE p(n, r) AS (SELECT '', substr(@Archivos_IMG, 2) || '|' UNION ALL SELECT substr(r, 1, instr(r, '|') - 1), substr(r, instr(r, '|') + 1) FROM p WHERE r <> '')
 INSERT INTO Usuario_Archivo SELECT @uId_Usuario, 'A', n FROM p WHERE n <> '';
 
