@@ -112,8 +112,7 @@ namespace myhome.Tests
         public void D7_Sube_el_comprobante_de_un_abono()
         {
             var n = sitio.Navegador();
-            var archivo = new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 1, 2 }), "file", "recibo.pdf" } };
-            string nombre = n.Json(n.Cliente.PostAsync("/Abono/FileUpload", archivo).Result.Content.ReadAsStringAsync().Result).GetProperty("nameFile").GetString();
+            string nombre = n.Subir("/Abono/FileUpload", "file", "recibo.pdf", 1, 2).GetProperty("nameFile").GetString();
             Assert.Matches(@"^Abono_\d+\.pdf$", nombre);
             Assert.True(File.Exists(Path.Combine(sitio.Carpeta, "site", "Imagenes", nombre)));
         }

@@ -103,9 +103,7 @@ namespace myhome.Tests
         [Fact]
         public void A6_Sube_documento_del_residente()
         {
-            var datos = new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 1, 2, 3 }), "file", "ine.pdf" } };
-            var r = sitio.Navegador().Cliente.PostAsync("/Acceso/FileUpload", datos).Result.Content.ReadAsStringAsync().Result;
-            string nombre = Texto(JsonDocument.Parse(r).RootElement);
+            string nombre = Texto(sitio.Navegador().Subir("/Acceso/FileUpload", "file", "ine.pdf", 1, 2, 3));
             Assert.Matches("^Residente_[0-9]+\\.pdf$", nombre);
             Assert.True(File.Exists(Path.Combine(sitio.Carpeta, "site/Imagenes", nombre)));
         }

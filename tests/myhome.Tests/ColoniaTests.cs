@@ -63,8 +63,7 @@ namespace myhome.Tests
             var n = Admin();
             foreach (var (accion, prefijo) in new[] { ("FileUpload", "Colonia_"), ("FotoFileUpload", "Foto_Col_") })
             {
-                var forma = new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 1, 2 }), "file", "a.jpg" } };
-                string nombre = n.Json(n.Cliente.PostAsync("/Colonia/" + accion, forma).Result.Content.ReadAsStringAsync().Result).GetProperty("FileName").GetString();
+                string nombre = n.Subir("/Colonia/" + accion, "file", "a.jpg", 1, 2).GetProperty("FileName").GetString();
                 Assert.Matches("^" + prefijo + "\\d+\\.jpg$", nombre);
                 Assert.True(File.Exists(Path.Combine(sitio.Carpeta, "site/Imagenes", nombre)));
             }

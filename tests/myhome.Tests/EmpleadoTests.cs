@@ -16,15 +16,6 @@ namespace myhome.Tests
             return n;
         }
 
-        // Sube un archivo como la forma (multipart) y regresa el nombre que guardó el sitio
-        private string Subir(Navegador n, string ruta, byte[] datos, string campo, string archivo)
-        {
-            var forma = new MultipartFormDataContent();
-            forma.Add(new ByteArrayContent(datos), campo, archivo);
-            string r = n.Cliente.PostAsync(ruta, forma).Result.Content.ReadAsStringAsync().Result;
-            return n.Json(r).GetProperty("nombre").GetString();
-        }
-
         private string Imagenes(string nombre) => Path.Combine(sitio.Carpeta, "site", "Imagenes", nombre);
 
         [Fact]
@@ -71,13 +62,13 @@ namespace myhome.Tests
             byte[] datos = { 1, 2, 3 };
             foreach (var (ruta, prefijo) in new[] { ("/Empleado/FileUpload", "Empleado_"), ("/Empleado/FotoFileUpload", "Foto_Emp_"), ("/Etiqueta/FileUpload", "Etiqueta_") })
             {
-                string nombre = Subir(n, ruta, datos, "file", "a.png");
+                string nombre = n.Subir(ruta, "file", "a.png", datos).GetProperty("nombre").GetString();
                 Assert.Matches("^" + prefijo + @"\d+\.png$", nombre);
                 Assert.Equal(datos, File.ReadAllBytes(Imagenes(nombre)));
             }
             Assert.Contains("GuardarFoto", n.Get("/Foto/PantallaTomaFoto"));
             Assert.Contains("getUserMedia", n.Get("/Foto/PantallaTomaFoto_v2"));
-            string foto = Subir(n, "/Foto/GuardarFoto", datos, "foto", "foto.jpg");
+            string foto = n.Subir("/Foto/GuardarFoto", "foto", "foto.jpg", datos).GetProperty("nombre").GetString();
             Assert.Matches(@"^Fotos_\d+\.jpg$", foto);
             Assert.Equal(datos, File.ReadAllBytes(Imagenes(foto)));
         }

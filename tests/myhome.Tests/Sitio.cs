@@ -75,6 +75,10 @@ namespace myhome.Tests
             Cliente.PostAsync(ruta, new FormUrlEncodedContent(campos.Select(c => new KeyValuePair<string, string>(c.Item1, c.Item2)))).Result.Content.ReadAsStringAsync().Result;
         public JsonElement Json(string texto) => JsonDocument.Parse(texto).RootElement;
 
+        // Sube un archivo como la forma (multipart) y regresa la respuesta JSON
+        public JsonElement Subir(string ruta, string campo, string archivo, params byte[] datos) =>
+            Json(Cliente.PostAsync(ruta, new MultipartFormDataContent { { new ByteArrayContent(datos), campo, archivo } }).Result.Content.ReadAsStringAsync().Result);
+
         // Entra por Acceso/Index; regresa la respuesta JSON (Message: la página de inicio del rol)
         public JsonElement Entrar(string usuario, string clave) => Json(Post("/Acceso/Index", ("usuario", usuario), ("clave", clave)));
     }

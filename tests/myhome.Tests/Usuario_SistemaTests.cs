@@ -41,8 +41,7 @@ namespace myhome.Tests
             Assert.Equal(System.Net.HttpStatusCode.OK, v.Respuesta("/Home_Caseta").StatusCode);
 
             sitio.Sql($"INSERT INTO Usuario_Archivo VALUES ({id}, 'A', 'Residente_a9.pdf')");
-            var forma = new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 1, 2 }), "file", "ine.pdf" } };
-            string doc = n.Json(n.Cliente.PostAsync("/Usuario_Sistema/FileUpload", forma).Result.Content.ReadAsStringAsync().Result).GetProperty("nombre").GetString();
+            string doc = n.Subir("/Usuario_Sistema/FileUpload", "file", "ine.pdf", 1, 2).GetProperty("nombre").GetString();
             Assert.Matches(@"^User_\d+\.pdf$", doc);
             Assert.Equal("Se actualizó la información", Mensaje(n, n.Post("/Usuario_Sistema/Modify", ("uId_Usuario_mod", id.ToString()), ("Login_Usuario", "usr_cas1"),
                 ("Clave_Usuario", "cl4ve"), ("radios_g1_mod", "4"), ("Nombre", "UsrCasetaBis"), ("Archivos_IMG_mod", "|/Imagenes/" + doc))));
