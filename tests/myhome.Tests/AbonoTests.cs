@@ -33,7 +33,7 @@ namespace myhome.Tests
         public void D1_Agrega_modifica_y_elimina_un_abono_con_correo_y_saldo()
         {
             var (n, r1, r2, c1, c2) = Datos("d1");
-            (string, string)[] Abono(string imp) => new[] { ("Id_Cnsc_Cargo", c1 + ""), ("Id_Residencia", r1 + ""), ("Id_Tipo_Pago", "1"), ("Imp_Abono", imp), ("Fec_Abono", "") };
+            (string, string)[] Abono(string imp, string fec = "") => new[] { ("Id_Cnsc_Cargo", c1 + ""), ("Id_Residencia", r1 + ""), ("Id_Tipo_Pago", "1"), ("Imp_Abono", imp), ("Fec_Abono", fec) };
             Assert.Contains("Se ingreso la información", n.Post("/Abono/Add", Abono("250.5")));
             Assert.Contains("<td>250.5</td>", n.Get("/Abono/Pantalla_Abono"));
             Assert.Contains(Correos("r1d1@x.mx"), c => c.Contains("residencia r1d1 por 250.50 del periodo"));
@@ -42,6 +42,9 @@ namespace myhome.Tests
             Assert.Contains("Se actualizó", n.Post("/Abono/Modify", Abono("300").Append(("Id_Abono", id + "")).ToArray()));
             Assert.Equal(700, Saldo(n, c1));
             Assert.Equal(1, sitio.Sql($"SELECT COUNT(*) FROM Abono WHERE Id_Abono = {id} AND date(Fec_Abono) = date('now', 'localtime')"));
+            sitio.Sql($"UPDATE Abono SET Fec_Abono = '2026-11-01 10:00:00' WHERE Id_Abono = {id}");
+            n.Post("/Abono/Modify", Abono("300", "2026-11-01").Append(("Id_Abono", id + "")).ToArray());
+            Assert.Equal(1, sitio.Sql($"SELECT COUNT(*) FROM Abono WHERE Id_Abono = {id} AND Fec_Abono = '2026-11-01 10:00:00'"));
             Assert.Contains(Correos("r1d1@x.mx"), c => c.Contains("por 300.00"));
             Assert.Contains("No existe la información a eliminar", n.Post("/Abono/Delete", ("ID", "0")));
             n.Post("/Abono/Delete", ("ID", id + ""));

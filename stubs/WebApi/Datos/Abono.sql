@@ -56,8 +56,9 @@ VALUES (@Id_Cnsc_Cargo, @Id_Residencia, @Id_Tipo_Pago, @Imp_Abono,
     CASE WHEN COALESCE(@Fec_Abono, '') < '1900' THEN datetime('now', 'localtime') ELSE datetime(@Fec_Abono) END,
     CASE WHEN @Estatus = '1' THEN '1' ELSE '3' END, @Archivo);
 -- @U
+-- Sin fecha, o con el mismo día que la forma cargó: queda la fecha guardada.
 UPDATE Abono SET Id_Cnsc_Cargo = @Id_Cnsc_Cargo, Id_Residencia = @Id_Residencia, Id_Tipo_Pago = @Id_Tipo_Pago, Imp_Abono = @Imp_Abono,
-    Fec_Abono = CASE WHEN COALESCE(@Fec_Abono, '') < '1900' THEN Fec_Abono ELSE datetime(@Fec_Abono) END, Archivo = COALESCE(@Archivo, Archivo)
+    Fec_Abono = CASE WHEN COALESCE(@Fec_Abono, '') < '1900' OR date(@Fec_Abono) = date(Fec_Abono) THEN Fec_Abono ELSE datetime(@Fec_Abono) END, Archivo = COALESCE(@Archivo, Archivo)
 WHERE Id_Abono = @Id_Abono;
 -- @D
 DELETE FROM Abono WHERE Id_Abono = @Id_Abono;
