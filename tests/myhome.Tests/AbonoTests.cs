@@ -115,6 +115,9 @@ namespace myhome.Tests
         public void D7_Sube_el_comprobante_de_un_abono()
         {
             var n = sitio.Navegador();
+            Assert.Equal("No existe el usuario de la sesión", n.Rechazo("/Abono/FileUpload"));
+            n.Entrar("admin", "admin123");
+            Assert.Equal("Solo se aceptan imágenes y PDF", n.Rechazo("/Abono/FileUpload"));
             string nombre = n.Subir("/Abono/FileUpload", "file", "recibo.pdf", 1, 2).GetProperty("nameFile").GetString();
             Assert.Matches(@"^Abono_\d+\.pdf$", nombre);
             Assert.True(File.Exists(Path.Combine(sitio.Carpeta, "site", "Imagenes", nombre)));

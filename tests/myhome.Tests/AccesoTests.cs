@@ -52,7 +52,7 @@ namespace myhome.Tests
             var n = sitio.Navegador();
             string u = "caseta" + Unico();
             Usuario(u, "Bit_Caseta");
-            foreach (var c in new[] { "CODIGO|1|" + u + "|admin123", "USUARIO 1 " + u, "USUARIO|1|" + u })
+            foreach (var c in new[] { "CODIGO|1|" + u + "|admin123", "USUARIO 1 " + u, "USUARIO|1|" + u, "USUARIO|x|" + u + "|admin123" })
                 Assert.Equal("El código ingresado es incorrecto", Texto(n.Json(n.Post("/Acceso/Acceso_Vigilante", ("codigo", c)))));
             Assert.Equal("/Home_Caseta", n.Json(n.Post("/Acceso/Acceso_Vigilante", ("codigo", "USUARIO|1|" + u + "|admin123"))).GetProperty("Message").GetString());
             Assert.Contains("Caseta", n.Get("/Home_Caseta"));
@@ -83,6 +83,7 @@ namespace myhome.Tests
             Assert.Equal(0, n.Json(n.Post("/Acceso/Cambio_Clave", ("pCveAnterior", "admin123"), ("pCveNueva", "nueva1"))).GetProperty("Id").GetInt32());
             Assert.Equal("El usuario y/o la clave son incorrectos", Texto(n.Entrar(u, "admin123")));
             Assert.Equal("/Home_Residente", n.Entrar(u, "nueva1").GetProperty("Message").GetString());
+            Assert.Equal("No existe el usuario de la sesión", Texto(n.Json(sitio.Navegador().Post("/Acceso/Cambio_Clave", ("pCveAnterior", "a"), ("pCveNueva", "b")))));
         }
 
         [Fact]
@@ -94,6 +95,7 @@ namespace myhome.Tests
             long id = Usuario(u, "Bit_Admin_Col");
             n.Entrar(u, "admin123");
             Assert.Equal(u, n.Json(n.Get("/Acceso/Datos_Usuario")).GetProperty("Usuario").GetString());
+            Assert.DoesNotContain("\"Clave\"", n.Get("/Acceso/Datos_Usuario"));
             Assert.Contains("Recuperar clave", n.Get("/Acceso/Recuperar_Clave"));
             Assert.Equal("Salida OK", n.Json(n.Get("/Acceso/Salida")).GetProperty("Message").GetString());
             Assert.Equal(1, sitio.Sql($"SELECT count(*) FROM Sesion WHERE Id_Usuario = {id} AND Fec_Fin IS NOT NULL"));
@@ -103,7 +105,13 @@ namespace myhome.Tests
         [Fact]
         public void A6_Sube_documento_del_residente()
         {
-            string nombre = Texto(sitio.Navegador().Subir("/Acceso/FileUpload", "file", "ine.pdf", 1, 2, 3));
+            var n = sitio.Navegador();
+            Assert.Equal("No existe el usuario de la sesión", n.Rechazo("/Acceso/FileUpload"));
+            sitio.Sql("INSERT INTO Residencia (Id_Colonia, Login_Maestro, Clave_Maestro) VALUES (7, 'maestro_a6', 'm1')");
+            n.Entrar("maestro_a6", "m1");
+            Assert.Equal("Solo se aceptan imágenes y PDF", n.Rechazo("/Acceso/FileUpload"));
+            Assert.Equal(2, n.Subir_Dos("/Acceso/FileUpload", Path.Combine(sitio.Carpeta, "site/Imagenes"), "Residente_"));
+            string nombre = Texto(n.Subir("/Acceso/FileUpload", "file", "ine.pdf", 1, 2, 3));
             Assert.Matches("^Residente_[0-9]+\\.pdf$", nombre);
             Assert.True(File.Exists(Path.Combine(sitio.Carpeta, "site/Imagenes", nombre)));
         }

@@ -61,7 +61,9 @@ namespace myhome.Tests
                 byte[] bytes = r.Content.ReadAsByteArrayAsync().Result;
                 Assert.Equal(File.ReadAllBytes(Path.Combine(sitio.Carpeta, "site", "Imagenes", archivo)), bytes);
                 Assert.Equal(new byte[] { 0xFF, 0xD8 }, bytes.Take(2));
+                Assert.Equal("/", sitio.Navegador().Respuesta(liga).Headers.Location.OriginalString);
             }
+            Assert.DoesNotContain("appSettings", n.Get("/Cita/Download?fullName=/Web.config"));
             // Las visitas son del usuario; una fecha que no es fecha se contesta
             var otro = Residente();
             Assert.Contains("Visitas en proceso: 0", otro.Get("/Cita/Lista_Cita"));

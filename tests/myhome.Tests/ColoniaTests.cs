@@ -63,6 +63,8 @@ namespace myhome.Tests
             var n = Admin();
             foreach (var (accion, prefijo) in new[] { ("FileUpload", "Colonia_"), ("FotoFileUpload", "Foto_Col_") })
             {
+                Assert.Equal("No existe el usuario de la sesión", sitio.Navegador().Rechazo("/Colonia/" + accion));
+                Assert.Equal("Solo se aceptan imágenes y PDF", n.Rechazo("/Colonia/" + accion));
                 string nombre = n.Subir("/Colonia/" + accion, "file", "a.jpg", 1, 2).GetProperty("FileName").GetString();
                 Assert.Matches("^" + prefijo + "\\d+\\.jpg$", nombre);
                 Assert.True(File.Exists(Path.Combine(sitio.Carpeta, "site/Imagenes", nombre)));

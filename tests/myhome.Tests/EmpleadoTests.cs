@@ -43,6 +43,8 @@ namespace myhome.Tests
             byte[] jpg = r.Content.ReadAsByteArrayAsync().Result;
             Assert.Equal(File.ReadAllBytes(Imagenes(gafete)), jpg);
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
+            Assert.Equal("/", sitio.Navegador().Respuesta("/Empleado/Download?fullName=/Imagenes/" + gafete).Headers.Location.OriginalString);
+            Assert.DoesNotContain("appSettings", n.Get("/Empleado/Download?fullName=/Web.config"));
 
             Assert.Equal("Se actualizó la información", n.Json(n.Post("/Empleado/Modify", ("Id_Empleado_mod", id.ToString()), ("Nombre", "EmpUnoBis"), ("Id_Residencia", "0"))).GetProperty("Message").GetString());
             datos = n.Json(n.Get("/Empleado/Datos_Empleado?ID=" + id))[0];
@@ -62,12 +64,17 @@ namespace myhome.Tests
             byte[] datos = { 1, 2, 3 };
             foreach (var (ruta, prefijo) in new[] { ("/Empleado/FileUpload", "Empleado_"), ("/Empleado/FotoFileUpload", "Foto_Emp_"), ("/Etiqueta/FileUpload", "Etiqueta_") })
             {
+                Assert.Equal("No existe el usuario de la sesión", sitio.Navegador().Rechazo(ruta));
+                Assert.Equal("Solo se aceptan imágenes y PDF", n.Rechazo(ruta));
+                Assert.Equal(2, n.Subir_Dos(ruta, Imagenes(""), prefijo));
                 string nombre = n.Subir(ruta, "file", "a.png", datos).GetProperty("nombre").GetString();
                 Assert.Matches("^" + prefijo + @"\d+\.png$", nombre);
                 Assert.Equal(datos, File.ReadAllBytes(Imagenes(nombre)));
             }
             Assert.Contains("GuardarFoto", n.Get("/Foto/PantallaTomaFoto"));
             Assert.Contains("getUserMedia", n.Get("/Foto/PantallaTomaFoto_v2"));
+            Assert.Equal("No existe el usuario de la sesión", sitio.Navegador().Rechazo("/Foto/GuardarFoto", "foto"));
+            Assert.Equal("Solo se aceptan imágenes y PDF", n.Rechazo("/Foto/GuardarFoto", "foto"));
             string foto = n.Subir("/Foto/GuardarFoto", "foto", "foto.jpg", datos).GetProperty("nombre").GetString();
             Assert.Matches(@"^Fotos_\d+\.jpg$", foto);
             Assert.Equal(datos, File.ReadAllBytes(Imagenes(foto)));

@@ -79,6 +79,17 @@ namespace myhome.Tests
         public JsonElement Subir(string ruta, string campo, string archivo, params byte[] datos) =>
             Json(Cliente.PostAsync(ruta, new MultipartFormDataContent { { new ByteArrayContent(datos), campo, archivo } }).Result.Content.ReadAsStringAsync().Result);
 
+        // Sube un .aspx; regresa el mensaje con que la acción lo rechaza
+        public string Rechazo(string ruta, string campo = "file") => Subir(ruta, campo, "a.aspx", 1).GetProperty("Message").GetString();
+
+        // Dos archivos en una sola petición; regresa cuántos archivos con ese prefijo quedaron de más en la carpeta
+        public int Subir_Dos(string ruta, string carpeta, string prefijo)
+        {
+            int antes = Directory.GetFiles(carpeta, prefijo + "*").Length;
+            Cliente.PostAsync(ruta, new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 1 }), "file", "a.pdf" }, { new ByteArrayContent(new byte[] { 2 }), "file", "b.pdf" } }).Wait();
+            return Directory.GetFiles(carpeta, prefijo + "*").Length - antes;
+        }
+
         // Entra por Acceso/Index; regresa la respuesta JSON (Message: la página de inicio del rol)
         public JsonElement Entrar(string usuario, string clave) => Json(Post("/Acceso/Index", ("usuario", usuario), ("clave", clave)));
     }

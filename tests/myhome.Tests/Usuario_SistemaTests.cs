@@ -18,7 +18,7 @@ namespace myhome.Tests
             sitio.Sql("INSERT INTO Colonia (Nom_Colonia, Id_TipoColonia) VALUES ('Col usr_cas1', 1)");
             Assert.Equal("Favor de seleccionar una opción", Mensaje(n, n.Post("/Usuario_Sistema/Add", ("Login_Usuario", "usr_sin"), ("Clave_Usuario", "x"))));
             Assert.Equal("Se ingreso la información", Mensaje(n, n.Post("/Usuario_Sistema/Add", ("Login_Usuario", "usr_cas1"), ("Clave_Usuario", "cl4ve"),
-                ("radios_g1", "4"), ("cbColoniaadd", "Col usr_cas1"), ("Nombre", "UsrCaseta"))));
+                ("radios_g1", "4"), ("cbColoniaadd", "Col usr_cas1"), ("cbPuestoadd", "Vigilante"), ("Nombre", "UsrCaseta"))));
             n.Post("/Usuario_Sistema/Add", ("Login_Usuario", "usr_adm1"), ("Clave_Usuario", "x"), ("radios_g1", "2"), ("Nombre", "UsrAdmin"));
             Assert.Contains("El usuario usr_adm1 ya existe", Mensaje(n, n.Post("/Usuario_Sistema/Add", ("Login_Usuario", "usr_adm1"), ("Clave_Usuario", "y"), ("radios_g1", "2"))));
             long id = sitio.Sql("SELECT uId_Usuario FROM Usuario WHERE Login_Usuario = 'usr_cas1'");
@@ -32,6 +32,7 @@ namespace myhome.Tests
             Assert.Contains(texto, caseta);
             var datos = n.Json(n.Get("/Usuario_Sistema/Dato_Usuario_Sistema_Caseta?ID=" + id))[0];
             Assert.Equal("Col usr_cas1", datos.GetProperty("cbColoniaadd").GetString());
+            Assert.Equal("Vigilante", datos.GetProperty("cbPuestoadd").GetString());
             string gafete = datos.GetProperty("Archivo").GetString();
             Assert.StartsWith($"/Imagenes/GafeteUsuario_{id}_", gafete);
             Assert.True(File.Exists(Path.Combine(sitio.Carpeta, "site") + gafete));
@@ -41,6 +42,8 @@ namespace myhome.Tests
             Assert.Equal(System.Net.HttpStatusCode.OK, v.Respuesta("/Home_Caseta").StatusCode);
 
             sitio.Sql($"INSERT INTO Usuario_Archivo VALUES ({id}, 'A', 'Residente_a9.pdf')");
+            Assert.Equal("No existe el usuario de la sesión", sitio.Navegador().Rechazo("/Usuario_Sistema/FileUpload"));
+            Assert.Equal("Solo se aceptan imágenes y PDF", n.Rechazo("/Usuario_Sistema/FileUpload"));
             string doc = n.Subir("/Usuario_Sistema/FileUpload", "file", "ine.pdf", 1, 2).GetProperty("nombre").GetString();
             Assert.Matches(@"^User_\d+\.pdf$", doc);
             Assert.Equal("Se actualizó la información", Mensaje(n, n.Post("/Usuario_Sistema/Modify", ("uId_Usuario_mod", id.ToString()), ("Login_Usuario", "usr_cas1"),

@@ -717,7 +717,7 @@ namespace myhome.Controllers
                 correcto = _BL.Registrar(entrada, oAbono);
 
                 if (oAbono.Estatus == null) { oAbono.Estatus = ""; }
-                if (oAbono.Estatus != "1")
+                if (correcto && oAbono.Estatus != "1")
                 {
                     Correo_Parametro parametro = new Correo_Parametro();
                     parametro.entrada = entrada;
@@ -762,17 +762,20 @@ namespace myhome.Controllers
             {
                 correcto = _BL.Actualizar(entrada, oAbono);
 
-                Correo_Parametro parametro = new Correo_Parametro();
-                parametro.entrada = entrada;
-                parametro.TipoCorreo = 3;
-                parametro.Id = 0;
-                parametro.Id_Residencia = oAbono.Id_Residencia;
-                parametro.Importe = (float)oAbono.Imp_Abono;
-                parametro.Periodo = DateTime.Now.ToString("yyyy-MMMM");
-                parametro.Fecha = DateTime.Now;
-                Correo c = new Correo(parametro);
-                string Respuesta1 = c.NetSendMail();
-                Respuesta = Respuesta1;
+                if (correcto)
+                {
+                    Correo_Parametro parametro = new Correo_Parametro();
+                    parametro.entrada = entrada;
+                    parametro.TipoCorreo = 3;
+                    parametro.Id = 0;
+                    parametro.Id_Residencia = oAbono.Id_Residencia;
+                    parametro.Importe = (float)oAbono.Imp_Abono;
+                    parametro.Periodo = DateTime.Now.ToString("yyyy-MMMM");
+                    parametro.Fecha = DateTime.Now;
+                    Correo c = new Correo(parametro);
+                    string Respuesta1 = c.NetSendMail();
+                    Respuesta = Respuesta1;
+                }
             }
             catch (Exception ex)
             {
@@ -831,15 +834,19 @@ namespace myhome.Controllers
             string nameFile = "";
             try
             {
+                if (SessionHelper.DatosEntrada() == null)
+                {
+                    throw new Exception("No existe el usuario de la sesión");
+                }
                 foreach (HttpPostedFileBase f in file)
                 {
                     var rootPath = Server.MapPath(Ruta_Archivo);
                     if (!System.IO.Directory.Exists(rootPath)) { System.IO.Directory.CreateDirectory(rootPath); }
 
-                    nameFile = "Abono_" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString() + DateTime.Now.Millisecond.ToString();
+                    nameFile = "Abono_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Array.IndexOf(file, f);
 
                     //Nombre del Archivo
-                    nameFile += Path.GetExtension(f.FileName);
+                    nameFile += ToolsHelper.Extension_Archivo(f.FileName);
                     f.SaveAs(rootPath + nameFile);
                 }
             }

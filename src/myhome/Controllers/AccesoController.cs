@@ -108,6 +108,11 @@ namespace myhome.Controllers
             CCryptorEngine crypto = new CCryptorEngine();
             string msj = string.Empty;
 
+            if (DatosUsuario == null)
+            {
+                return Json(new Response { IsSuccess = true, Message = Url.Content("~/Acceso"), Id = -1, responseText = "No existe el usuario de la sesión" }, JsonRequestBehavior.AllowGet);
+            }
+
             string cveant = crypto.Encriptar(pCveAnterior);
 
             if (cveant != DatosUsuario.Clave)
@@ -159,7 +164,11 @@ namespace myhome.Controllers
                 return Json(new Response { IsSuccess = true, Message = Url.Content("~/Acceso/Acceso_Vigilante"), Id = -1, responseText = "El código ingresado es incorrecto" }, JsonRequestBehavior.AllowGet);
             }
 
-            int residencia = Convert.ToInt32(datos[1]);
+            int residencia;
+            if (!int.TryParse(datos[1], out residencia))
+            {
+                return Json(new Response { IsSuccess = true, Message = Url.Content("~/Acceso/Acceso_Vigilante"), Id = -1, responseText = "El código ingresado es incorrecto" }, JsonRequestBehavior.AllowGet);
+            }
             string clave = datos[2];
             string usuario = datos[3];
 
@@ -252,6 +261,10 @@ namespace myhome.Controllers
             string Ruta = "";
             try
             {
+                if (SessionHelper.DatosEntrada() == null)
+                {
+                    throw new Exception("No existe el usuario de la sesión");
+                }
                 foreach (HttpPostedFileBase f in file)
                 {
                     //Ruta de server
@@ -262,9 +275,8 @@ namespace myhome.Controllers
                         System.IO.Directory.CreateDirectory(rutacxp);
                     }
                     //----------
-                    Ruta = "Residente_" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() +
-                        DateTime.Now.Second.ToString() + DateTime.Now.Millisecond.ToString();
-                    Ruta += Path.GetExtension(f.FileName);
+                    Ruta = "Residente_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Array.IndexOf(file, f);
+                    Ruta += ToolsHelper.Extension_Archivo(f.FileName);
                     f.SaveAs(rutacxp + Ruta);
                 }
             }
@@ -322,7 +334,7 @@ namespace myhome.Controllers
                 msj = "Se ingreso la información";
             }
 
-            return Json(new Response { IsSuccess = true, Message = Url.Content("~/Acceso"), Id = -1, responseText = "Se crea el usuario, espere a que se autorice." }, JsonRequestBehavior.AllowGet);
+            return Json(new Response { IsSuccess = true, Message = Url.Content("~/Acceso"), Id = -1, responseText = resuelt ? "Se crea el usuario, espere a que se autorice." : msj }, JsonRequestBehavior.AllowGet);
         }
         //---------------------------------------------------------------------------
         public ActionResult VerificarCorreo(string Code)

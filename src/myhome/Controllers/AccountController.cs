@@ -147,8 +147,11 @@ namespace myhome.Controllers
                     });
                     string link = ToolsHelper.UrlOriginal(Request) + "/Account/ResetPass/?tkn=" + usuario[0].Token;
                     string mensaje = "Para restaurar tu cuenta de ELVANIA.ADO, entra a la siguiente liga y crea una nueva contraseña. <br/><br/> <a href='" + link + "'>ELVANIA.ADO recuperar cuenta</a>";
-                    ToolsHelper.SendMail(CorreoElectronico, "Recuperar cuenta de ELVANIA.ADO", mensaje);
-                    message = "Se envío un correo con la información requerida para recuperar su cuenta.";
+                    if (r)
+                    {
+                        ToolsHelper.SendMail(CorreoElectronico, "Recuperar cuenta de ELVANIA.ADO", mensaje);
+                    }
+                    message = r ? "Se envío un correo con la información requerida para recuperar su cuenta." : "Disculpe las molestias, por el momento no podemos conectarnos con el servidor, intentelo nuevamente.";
 
                 }
 
@@ -179,7 +182,7 @@ namespace myhome.Controllers
             UsuariosBL bl = new UsuariosBL();
             string message = "";
             int status = 0;
-            List<Usuarios> usuario = bl.DatosUsuarioToken(tkn);
+            List<Usuarios> usuario = string.IsNullOrEmpty(tkn) ? null : bl.DatosUsuarioToken(tkn);
             if (usuario != null)
             {
                 string passHash = CryproHelper.ComputeHash(Password, CryproHelper.Supported_HA.SHA512, null);
@@ -197,7 +200,7 @@ namespace myhome.Controllers
                     Telefono = usuario[0].Telefono
 
                 });
-                message = "Se actualizó la contraseña correctamente, ya puede entrar al sistema ELVANIA.ADO.";
+                message = r ? "Se actualizó la contraseña correctamente, ya puede entrar al sistema ELVANIA.ADO." : "Disculpe las molestias, por el momento no podemos conectarnos con el servidor, intentelo nuevamente.";
 
             }
             else

@@ -45,10 +45,13 @@ namespace myhome.Controllers
             try
             {
                 result = ctrl.Registrar_Cita(DatosEntrada, pNom_Persona, pTipoCita, pFecha, pHora, pMotivo, out pId_Cita);
-                String Encabezado_QR = "CITA|" + pId_Cita.ToString();
-                string nombre_archivo = string.Empty;
-                rslt_imagen = GenerarImagenQRCitaSoloQR(Encabezado_QR, pId_Cita, out nombre_archivo);
-                bool rslt_Finalizar_Imagen     = ctrl.Finalizar_Archivo(DatosEntrada, pId_Cita, nombre_archivo);
+                if (result)
+                {
+                    String Encabezado_QR = "CITA|" + pId_Cita.ToString();
+                    string nombre_archivo = string.Empty;
+                    rslt_imagen = GenerarImagenQRCitaSoloQR(Encabezado_QR, pId_Cita, out nombre_archivo);
+                    bool rslt_Finalizar_Imagen     = ctrl.Finalizar_Archivo(DatosEntrada, pId_Cita, nombre_archivo);
+                }
             }
             catch (Exception ex)
             {
@@ -375,10 +378,13 @@ namespace myhome.Controllers
             try
             {
                 result = ctrl.Finalizar(DatosEntrada, Id_Cita, out pId_Cita);
-                String Encabezado_QR = "CITA|" + pId_Cita.ToString();
-                string nombre_archivo = string.Empty;
-                rslt_imagen = GenerarImagenQRCitaSoloQR(Encabezado_QR, pId_Cita, out nombre_archivo);
-                bool rslt_Finalizar_Imagen = ctrl.Finalizar_Archivo(DatosEntrada, pId_Cita, nombre_archivo);
+                if (result)
+                {
+                    String Encabezado_QR = "CITA|" + pId_Cita.ToString();
+                    string nombre_archivo = string.Empty;
+                    rslt_imagen = GenerarImagenQRCitaSoloQR(Encabezado_QR, pId_Cita, out nombre_archivo);
+                    bool rslt_Finalizar_Imagen = ctrl.Finalizar_Archivo(DatosEntrada, pId_Cita, nombre_archivo);
+                }
             }
             catch (Exception ex)
             {
@@ -483,6 +489,7 @@ namespace myhome.Controllers
                 }
         
                 qrBitMap.Save(pathFINAL + nombreArchivo_QR, System.Drawing.Imaging.ImageFormat.Jpeg);
+                qrBitMap.Dispose();
                 Nombre_Archivo = nombreArchivo_QR;
             return result;
         }
@@ -529,17 +536,23 @@ namespace myhome.Controllers
 
         private byte[] GetFile(string s)
         {
-            System.IO.FileStream fs = System.IO.File.OpenRead(s);
-            byte[] data = new byte[fs.Length];
-            int br = fs.Read(data, 0, data.Length);
-            if (br != fs.Length)
-                throw new System.IO.IOException(s);
-            return data;
+            using (System.IO.FileStream fs = System.IO.File.OpenRead(s))
+            {
+                byte[] data = new byte[fs.Length];
+                int br = fs.Read(data, 0, data.Length);
+                if (br != fs.Length)
+                    throw new System.IO.IOException(s);
+                return data;
+            }
         }
         public ActionResult Download(string fullName)
         {
+            if (SessionHelper.DatosEntrada() == null)
+            {
+                return RedirectToAction("Index", "Acceso");
+            }
             var fileName ="cita.jpg";
-            string rutaArchivoImagen = "~" + fullName;
+            string rutaArchivoImagen = "~" + System.Configuration.ConfigurationManager.AppSettings["Archivo_Imagen"] + System.IO.Path.GetFileName(fullName);
             String path = Server.MapPath(rutaArchivoImagen);
             byte[] fileBytes = GetFile(path);
             return File(fileBytes, System.Net.Mime.MediaTypeNames.Application.Octet, fileName);

@@ -242,6 +242,10 @@ namespace myhome.Controllers
             string Filename = "";
             try
             {
+                if (SessionHelper.DatosEntrada() == null)
+                {
+                    throw new Exception("No existe el usuario de la sesión");
+                }
 
                 foreach (var Archivo in file)
                 {
@@ -251,8 +255,8 @@ namespace myhome.Controllers
                         //creando directorio
                         Directory.CreateDirectory(FilepPath);
                     }
-                    Filename = "Colonia_" + DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day + DateTime.Now.Hour + DateTime.Now.Minute + DateTime.Now.Second + DateTime.Now.Millisecond;
-                    Filename += Path.GetExtension(Archivo.FileName);
+                    Filename = "Colonia_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Array.IndexOf(file, Archivo);
+                    Filename += ToolsHelper.Extension_Archivo(Archivo.FileName);
                     Archivo.SaveAs(FilepPath + Filename);
                 }
             }
@@ -270,6 +274,10 @@ namespace myhome.Controllers
             string Filename="";
             try
             {
+                if (SessionHelper.DatosEntrada() == null)
+                {
+                    throw new Exception("No existe el usuario de la sesión");
+                }
 
                 foreach (var Archivo in file)
                 {
@@ -279,8 +287,8 @@ namespace myhome.Controllers
                         //creando directorio
                         Directory.CreateDirectory(FilepPath);
                     }
-                    Filename = "Foto_Col_" + DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day + DateTime.Now.Hour + DateTime.Now.Minute + DateTime.Now.Second + DateTime.Now.Millisecond;
-                    Filename += Path.GetExtension(Archivo.FileName);
+                    Filename = "Foto_Col_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Array.IndexOf(file, Archivo);
+                    Filename += ToolsHelper.Extension_Archivo(Archivo.FileName);
                     Archivo.SaveAs(FilepPath + Filename);
                 }
             }

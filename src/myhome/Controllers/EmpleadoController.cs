@@ -159,6 +159,7 @@ namespace myhome.Controllers
             }
 
             bmp.Save(UrlRutaImagenes + Nombre, System.Drawing.Imaging.ImageFormat.Jpeg);
+            bmp.Dispose();
 
             Nombre_Archivo = Nombre;
 
@@ -169,21 +170,27 @@ namespace myhome.Controllers
 
         private byte[] GetFile(string s)
         {
-            System.IO.FileStream fs = System.IO.File.OpenRead(s);
-            byte[] data = new byte[fs.Length];
-            int br = fs.Read(data, 0, data.Length);
-            if (br != fs.Length)
-                throw new System.IO.IOException(s);
-            return data;
+            using (System.IO.FileStream fs = System.IO.File.OpenRead(s))
+            {
+                byte[] data = new byte[fs.Length];
+                int br = fs.Read(data, 0, data.Length);
+                if (br != fs.Length)
+                    throw new System.IO.IOException(s);
+                return data;
+            }
         }
 
         public ActionResult Download(string fullName)
         {
 
+            if (SessionHelper.DatosEntrada() == null)
+            {
+                return RedirectToAction("Index", "Acceso");
+            }
             string filename = "gafeteempleado.jpg";
 
 
-            string CarpetaPrincipal = "~" + fullName;
+            string CarpetaPrincipal = "~" + ConfigurationManager.AppSettings["Archivo_Imagen"] + Path.GetFileName(fullName);
 
             string RutaImagenes = Server.MapPath(CarpetaPrincipal);
             byte[] fileBytes = GetFile(RutaImagenes);
@@ -211,12 +218,15 @@ namespace myhome.Controllers
             {
                 resultado = oEmpleadoBL.Registrar(_Credencial, oEmpleado, out IdEmpleado);
 
-                string Cadena_a_generar_QR = "EMPLEADO" + "|" + IdEmpleado.ToString();
-                string Nombre_Archivo = string.Empty;
+                if (resultado)
+                {
+                    string Cadena_a_generar_QR = "EMPLEADO" + "|" + IdEmpleado.ToString();
+                    string Nombre_Archivo = string.Empty;
 
-                _resultado = GenerarImagenQRGafeteSoloQR(Cadena_a_generar_QR, IdEmpleado, out Nombre_Archivo);
+                    _resultado = GenerarImagenQRGafeteSoloQR(Cadena_a_generar_QR, IdEmpleado, out Nombre_Archivo);
 
-                bool resultado2 = oEmpleadoBL.Gafete_Archivo(_Credencial, IdEmpleado, Nombre_Archivo);
+                    bool resultado2 = oEmpleadoBL.Gafete_Archivo(_Credencial, IdEmpleado, Nombre_Archivo);
+                }
             }
             catch (Exception ex)
             {
@@ -235,7 +245,7 @@ namespace myhome.Controllers
             {
                 IsSuccess = resultado,
                 Message = _message,
-                Id = id
+                Id = IdEmpleado
             }, JsonRequestBehavior.AllowGet);
         }
 
@@ -342,6 +352,10 @@ namespace myhome.Controllers
             string _NombreArchivo = "";
             try
             {
+                if (SessionHelper.DatosEntrada() == null)
+                {
+                    throw new Exception("No existe el usuario de la sesión");
+                }
                 foreach (var oFile in file)
                 {
 
@@ -353,16 +367,9 @@ namespace myhome.Controllers
                     }
 
                     // Guardar el archivo en la carpeta  
-                    _NombreArchivo = "Empleado_" +
-                          DateTime.Now.Year.ToString() +
-                          DateTime.Now.Month.ToString() +
-                          DateTime.Now.Day.ToString() +
-                          DateTime.Now.Hour.ToString() +
-                          DateTime.Now.Minute.ToString() +
-                          DateTime.Now.Second.ToString() +
-                          DateTime.Now.Millisecond.ToString();
+                    _NombreArchivo = "Empleado_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Array.IndexOf(file, oFile);
 
-                    _NombreArchivo = _NombreArchivo + Path.GetExtension(oFile.FileName);
+                    _NombreArchivo = _NombreArchivo + ToolsHelper.Extension_Archivo(oFile.FileName);
 
                     oFile.SaveAs(UrlRutaImagenes + _NombreArchivo);
                 }
@@ -392,6 +399,10 @@ namespace myhome.Controllers
             string _NombreArchivo = "";
             try
             {
+                if (SessionHelper.DatosEntrada() == null)
+                {
+                    throw new Exception("No existe el usuario de la sesión");
+                }
                 foreach (var oFile in file)
                 {
 
@@ -403,16 +414,9 @@ namespace myhome.Controllers
                     }
 
                     // Guardar el archivo en la carpeta  
-                    _NombreArchivo = "Foto_Emp_" +
-                          DateTime.Now.Year.ToString() +
-                          DateTime.Now.Month.ToString() +
-                          DateTime.Now.Day.ToString() +
-                          DateTime.Now.Hour.ToString() +
-                          DateTime.Now.Minute.ToString() +
-                          DateTime.Now.Second.ToString() +
-                          DateTime.Now.Millisecond.ToString();
+                    _NombreArchivo = "Foto_Emp_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Array.IndexOf(file, oFile);
 
-                    _NombreArchivo = _NombreArchivo + Path.GetExtension(oFile.FileName);
+                    _NombreArchivo = _NombreArchivo + ToolsHelper.Extension_Archivo(oFile.FileName);
 
                     oFile.SaveAs(UrlRutaImagenes + _NombreArchivo);
                 }

@@ -232,6 +232,10 @@ namespace myhome.Controllers
             string _NombreArchivo = "";
             try
             {
+                if (SessionHelper.DatosEntrada() == null)
+                {
+                    throw new Exception("No existe el usuario de la sesión");
+                }
                 foreach (var oFile in file)
                 {
 
@@ -243,16 +247,9 @@ namespace myhome.Controllers
                     }
 
                     // Guardar el archivo en la carpeta  
-                    _NombreArchivo = "Etiqueta_" +
-                          DateTime.Now.Year.ToString() +
-                          DateTime.Now.Month.ToString() +
-                          DateTime.Now.Day.ToString() +
-                          DateTime.Now.Hour.ToString() +
-                          DateTime.Now.Minute.ToString() +
-                          DateTime.Now.Second.ToString() +
-                          DateTime.Now.Millisecond.ToString();
+                    _NombreArchivo = "Etiqueta_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Array.IndexOf(file, oFile);
 
-                    _NombreArchivo = _NombreArchivo + Path.GetExtension(oFile.FileName);
+                    _NombreArchivo = _NombreArchivo + ToolsHelper.Extension_Archivo(oFile.FileName);
 
                     oFile.SaveAs(UrlRutaImagenes + _NombreArchivo);
                 }

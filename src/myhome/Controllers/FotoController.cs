@@ -48,6 +48,10 @@ namespace myhome.Controllers
             string _NombreArchivo = "";
             try
             {
+                if (SessionHelper.DatosEntrada() == null)
+                {
+                    throw new Exception("No existe el usuario de la sesión");
+                }
                 for (int i = 0; i < Request.Files.Count; i++)
                 {
                     HttpPostedFileBase file = Request.Files[i]; //Uploaded file
@@ -59,16 +63,9 @@ namespace myhome.Controllers
                     }
 
                     // Guardar el archivo en la carpeta  
-                    _NombreArchivo = "Fotos_" +
-                          DateTime.Now.Year.ToString() +
-                          DateTime.Now.Month.ToString() +
-                          DateTime.Now.Day.ToString() +
-                          DateTime.Now.Hour.ToString() +
-                          DateTime.Now.Minute.ToString() +
-                          DateTime.Now.Second.ToString() +
-                          DateTime.Now.Millisecond.ToString();
+                    _NombreArchivo = "Fotos_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + i;
 
-                    _NombreArchivo = _NombreArchivo + Path.GetExtension(file.FileName);
+                    _NombreArchivo = _NombreArchivo + ToolsHelper.Extension_Archivo(file.FileName);
 
                     file.SaveAs(UrlRutaImagenes + _NombreArchivo);
                 }

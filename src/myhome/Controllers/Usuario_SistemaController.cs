@@ -90,21 +90,26 @@ namespace myhome.Controllers
             Directory.CreateDirectory(UrlRutaImagenes);
             string Nombre = "GafeteUsuario_" + Id_Usuario + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".jpg";
             bmp.Save(UrlRutaImagenes + Nombre, System.Drawing.Imaging.ImageFormat.Jpeg);
+            bmp.Dispose();
             return Nombre;
         }
 
-        // Documento del usuario: User_<fecha><ext> en Archivo_Imagen; Registrar y Actualizar guardan los nombres con "User"
+        // Documento del usuario: User_<fecha><orden><ext> en Archivo_Imagen; Registrar y Actualizar guardan los nombres con "User"
         [HttpPost]
         public ActionResult FileUpload(HttpPostedFileBase[] file)
         {
             string _NombreArchivo = "";
             try
             {
+                if (SessionHelper.DatosEntrada() == null)
+                {
+                    throw new Exception("No existe el usuario de la sesión");
+                }
                 string UrlRutaImagenes = Server.MapPath("~" + ConfigurationManager.AppSettings["Archivo_Imagen"].ToString());
                 Directory.CreateDirectory(UrlRutaImagenes);
                 foreach (var oFile in file)
                 {
-                    _NombreArchivo = "User_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Path.GetExtension(oFile.FileName);
+                    _NombreArchivo = "User_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Array.IndexOf(file, oFile) + ToolsHelper.Extension_Archivo(oFile.FileName);
                     oFile.SaveAs(UrlRutaImagenes + _NombreArchivo);
                 }
             }
@@ -130,7 +135,7 @@ namespace myhome.Controllers
             try
             {
                 resultado = oBL.Registrar(_Credencial, oUsuario, ref Id_Usuario);
-                oBL.Gafete_Archivo(_Credencial, Id_Usuario, Gafete(oUsuario, Id_Usuario));
+                if (resultado) oBL.Gafete_Archivo(_Credencial, Id_Usuario, Gafete(oUsuario, Id_Usuario));
             }
             catch (Exception ex)
             {
@@ -153,7 +158,7 @@ namespace myhome.Controllers
             try
             {
                 resultado = oBL.Actualizar(_Credencial, oUsuario);
-                oBL.Gafete_Archivo(_Credencial, oUsuario.uId_Usuario_mod, Gafete(oUsuario, oUsuario.uId_Usuario_mod));
+                if (resultado) oBL.Gafete_Archivo(_Credencial, oUsuario.uId_Usuario_mod, Gafete(oUsuario, oUsuario.uId_Usuario_mod));
             }
             catch (Exception ex)
             {

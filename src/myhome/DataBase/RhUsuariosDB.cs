@@ -67,7 +67,7 @@ namespace myhome.DataBase
                     throw new Exception(r.message);
                 }
                 string Resultado = r.data.ToString();
-                if (Resultado.Contains("ERROR"))
+                if (Resultado.Contains("\"ERROR\":"))
                 {
                     throw new Exception((string)Resultado.ToString());
                 }
@@ -213,7 +213,7 @@ namespace myhome.DataBase
                     throw new Exception(r.message);
                 }
                 string Resultado = r.data.ToString();
-                if (Resultado.Contains("ERROR"))
+                if (Resultado.Contains("\"ERROR\":"))
                 {
                     throw new Exception((string)Resultado.ToString());
                 }
@@ -355,7 +355,7 @@ namespace myhome.DataBase
                     throw new Exception(r.message);
                 }
                 string Resultado = r.data.ToString();
-                if (Resultado.Contains("ERROR"))
+                if (Resultado.Contains("\"ERROR\":"))
                 {
                     throw new Exception((string)Resultado.ToString());
                 }
@@ -494,7 +494,7 @@ namespace myhome.DataBase
                     throw new Exception(r.message);
                 }
                 string Resultado = r.data.ToString();
-                if (Resultado.Contains("ERROR"))
+                if (Resultado.Contains("\"ERROR\":"))
                 {
                     throw new Exception((string)Resultado.ToString());
                 }
@@ -704,7 +704,10 @@ namespace myhome.DataBase
                 }
 
                 int Id_Cnsc_Puesto = 0;
-                
+                if (usuario_sistema.cbPuestoadd != null)
+                {
+                    Id_Cnsc_Puesto = GetIdPuesto(entrada, usuario_sistema.cbPuestoadd);
+                }
                 int Id_Colonia = 0;
                 if (usuario_sistema.cbColoniaadd != null)
                 {
@@ -770,7 +773,7 @@ namespace myhome.DataBase
                     throw new Exception(r.message);
                 }
                 string Resultado = r.data.ToString();
-                if (Resultado.Contains("ERROR"))
+                if (Resultado.Contains("\"ERROR\":"))
                 {
                     throw new Exception((string)Resultado.ToString());
                 }
@@ -892,6 +895,10 @@ namespace myhome.DataBase
                 }
 
                 int Id_Cnsc_Puesto = 0;
+                if (usuario_sistema.cbPuestomod != null)
+                {
+                    Id_Cnsc_Puesto = GetIdPuesto(entrada, usuario_sistema.cbPuestomod);
+                }
                 int Id_Colonia = 0;
                 if (usuario_sistema.cbColoniamod != null)
                 {
@@ -935,7 +942,7 @@ namespace myhome.DataBase
                     throw new Exception(r.message);
                 }
                 string Resultado = r.data.ToString();
-                if (Resultado.Contains("ERROR"))
+                if (Resultado.Contains("\"ERROR\":"))
                 {
                     throw new Exception((string)Resultado.ToString());
                 }
@@ -1002,7 +1009,7 @@ namespace myhome.DataBase
                     throw new Exception(r.message);
                 }
                 string Resultado = r.data.ToString();
-                if (Resultado.Contains("ERROR"))
+                if (Resultado.Contains("\"ERROR\":"))
                 {
                     throw new Exception((string)Resultado.ToString());
                 }
@@ -1064,7 +1071,7 @@ namespace myhome.DataBase
                     throw new Exception(r.message);
                 }
                 string Resultado = r.data.ToString();
-                if (Resultado.Contains("ERROR"))
+                if (Resultado.Contains("\"ERROR\":"))
                 {
                     throw new Exception((string)Resultado.ToString());
                 }
@@ -1126,7 +1133,7 @@ namespace myhome.DataBase
                     throw new Exception(r.message);
                 }
                 string Resultado = r.data.ToString();
-                if (Resultado.Contains("ERROR"))
+                if (Resultado.Contains("\"ERROR\":"))
                 {
                     throw new Exception((string)Resultado.ToString());
                 }

@@ -45,7 +45,7 @@ namespace myhome.DataBase
                 throw new Exception(r.message);
             }
             string Resultado = r.data.ToString();
-            if (Resultado.Contains("ERROR"))
+            if (Resultado.Contains("\"ERROR\":"))
             {
                 throw new Exception(Resultado);
             }

@@ -14,6 +14,17 @@ namespace myhome.Helpers
             return Request.Url.GetLeftPart(UriPartial.Authority) + Request.ApplicationPath.TrimEnd('/');
         }
 
+        // Extensión del archivo subido; solo imágenes y PDF, para que nada que el servidor ejecute quede en la carpeta que sirve
+        public static string Extension_Archivo(string archivo)
+        {
+            string extension = System.IO.Path.GetExtension(archivo);
+            if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".pdf" }, extension.ToLowerInvariant()) < 0)
+            {
+                throw new Exception("Solo se aceptan imágenes y PDF");
+            }
+            return extension;
+        }
+
         // Envía el correo como dice system.net/mailSettings del Web.config (Mono no toma solo la carpeta de recogida); sin dirección no envía nada
         public static void SendMail(string to, string subject, string body)
         {

@@ -3,6 +3,7 @@ namespace myhome.Models
     public class Acceso
     {
         public string Usuario { get; set; }
+        [System.Web.Script.Serialization.ScriptIgnore] // la clave cifrada no sale en Acceso/Datos_Usuario
         public string Clave { get; set; }
         public int Id_Usuario { get; set; }
         public int Id_Num_cnxSesion { get; set; }
