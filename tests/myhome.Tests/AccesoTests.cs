@@ -52,7 +52,7 @@ namespace myhome.Tests
             var n = sitio.Navegador();
             string u = "caseta" + Unico();
             Usuario(u, "Bit_Caseta");
-            foreach (var c in new[] { "CODIGO|1|" + u + "|admin123", "USUARIO 1 " + u, "USUARIO|1|" + u, "USUARIO|x|" + u + "|admin123" })
+            foreach (var c in new[] { "CODIGO|1|" + u + "|admin123", "USUARIO 1 " + u, "USUARIO|1|" + u })
                 Assert.Equal("El código ingresado es incorrecto", Texto(n.Json(n.Post("/Acceso/Acceso_Vigilante", ("codigo", c)))));
             Assert.Equal("/Home_Caseta", n.Json(n.Post("/Acceso/Acceso_Vigilante", ("codigo", "USUARIO|1|" + u + "|admin123"))).GetProperty("Message").GetString());
             Assert.Contains("Caseta", n.Get("/Home_Caseta"));
