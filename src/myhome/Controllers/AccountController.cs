@@ -27,7 +27,7 @@ namespace myhome.Controllers
             if (existe)
             {
                 List<Usuarios> usuario = bl.DatosUsuario(email);
-                if (usuario != null && CryproHelper.Confirm(password, usuario[0].Password, CryproHelper.Supported_HA.SHA512))
+                if (usuario != null && CryptoHelper.Confirm(password, usuario[0].Password, CryptoHelper.Supported_HA.SHA512))
                 {
                     status = -1;
                     SessionHelper.AddUserToSession(usuario[0].Id.ToString(), recordar.Value);
@@ -67,7 +67,7 @@ namespace myhome.Controllers
                 }
                 else
                 {
-                    string passHash = CryproHelper.ComputeHash(Password, CryproHelper.Supported_HA.SHA512, null);
+                    string passHash = CryptoHelper.ComputeHash(Password, CryptoHelper.Supported_HA.SHA512, null);
                     bool r = bl.Registrar(new Usuarios
                     {
                         Activo = true,
@@ -131,7 +131,7 @@ namespace myhome.Controllers
                 {
                     usuario[0].Activo = true;
                     string code = usuario[0].Id.ToString() + usuario[0].CorreoElectronico;
-                    string token = CryproHelper.ComputeHash(code, CryproHelper.Supported_HA.SHA512, null);
+                    string token = CryptoHelper.ComputeHash(code, CryptoHelper.Supported_HA.SHA512, null);
                     usuario[0].Token = Server.UrlEncode(token);
                     bool r = bl.Actualizar(new Usuarios
                     {
@@ -185,7 +185,7 @@ namespace myhome.Controllers
             List<Usuarios> usuario = string.IsNullOrEmpty(tkn) ? null : bl.DatosUsuarioToken(tkn);
             if (usuario != null)
             {
-                string passHash = CryproHelper.ComputeHash(Password, CryproHelper.Supported_HA.SHA512, null);
+                string passHash = CryptoHelper.ComputeHash(Password, CryptoHelper.Supported_HA.SHA512, null);
                 usuario[0].Password = passHash;
                 usuario[0].Token = "";
                 bool r = bl.Actualizar(new Usuarios

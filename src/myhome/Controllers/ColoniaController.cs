@@ -72,7 +72,7 @@ namespace myhome.Controllers
             try
             {
 
-                Lstlist = oBL.Direcorio(obj);
+                Lstlist = oBL.Directorio(obj);
                 if (!string.IsNullOrEmpty(valSearch))
                 {
                     var Lstlistnew = Lstlist.FindAll(

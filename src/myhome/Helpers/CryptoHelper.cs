@@ -6,7 +6,7 @@ using System.Text;
 namespace myhome.Helpers
 {
     // Hash con sal: Base64(hash(texto + sal) + sal)
-    public static class CryproHelper
+    public static class CryptoHelper
     {
         public enum Supported_HA { SHA512 }
 
