@@ -169,19 +169,19 @@ namespace myhome.Controllers
             {
                 return Json(new Response { IsSuccess = true, Message = Url.Content("~/Acceso/Acceso_Vigilante"), Id = -1, responseText = "El código ingresado es incorrecto" }, JsonRequestBehavior.AllowGet);
             }
-            string clave = datos[2];
-            string usuario = datos[3];
+            string usuario = datos[2];
+            string clave = datos[3];
 
             AccesoBL bl = new AccesoBL();
             CCryptorEngine crypto = new CCryptorEngine();
 
-            string ccveanterior = crypto.Encriptar(usuario);
+            string cve = crypto.Encriptar(clave);
 
             string url = string.Empty;
             
             try
             {
-                Acceso Niveles_Acceso = bl.Valida_Acceso(clave, ccveanterior);
+                Acceso Niveles_Acceso = bl.Valida_Acceso(usuario, cve);
 
 
                 if (Niveles_Acceso.Mensaje.Length > 0)
@@ -191,7 +191,7 @@ namespace myhome.Controllers
 
                 if (Niveles_Acceso.Bit_Usuario_Maestro)
                 {
-                    Niveles_Acceso = bl.Valida_Acceso_Maestro(clave, usuario);
+                    Niveles_Acceso = bl.Valida_Acceso_Maestro(usuario, clave);
                     SessionHelper.DatosGlobales(Niveles_Acceso);
 
                     if (!Niveles_Acceso.Existe)

@@ -238,7 +238,7 @@ namespace myhome.Controllers
         [HttpPost]
         public ActionResult FileUpload(HttpPostedFileBase[] file)
         {
-            string physicalPath = "~" + ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
+            string virtualPath = "~" + ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
             string Filename = "";
             try
             {
@@ -249,15 +249,15 @@ namespace myhome.Controllers
 
                 foreach (var Archivo in file)
                 {
-                    var FilepPath = Server.MapPath(physicalPath);
-                    if (!Directory.Exists(FilepPath))
+                    var FilePath = Server.MapPath(virtualPath);
+                    if (!Directory.Exists(FilePath))
                     {
                         //creando directorio
-                        Directory.CreateDirectory(FilepPath);
+                        Directory.CreateDirectory(FilePath);
                     }
                     Filename = "Colonia_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Array.IndexOf(file, Archivo);
                     Filename += ToolsHelper.Extension_Archivo(Archivo.FileName);
-                    Archivo.SaveAs(FilepPath + Filename);
+                    Archivo.SaveAs(FilePath + Filename);
                 }
             }
             catch (Exception ex)
@@ -270,7 +270,7 @@ namespace myhome.Controllers
         [HttpPost]
         public ActionResult FotoFileUpload(HttpPostedFileBase[] file)
         {
-            string physicalPath = "~"+ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
+            string virtualPath = "~"+ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
             string Filename="";
             try
             {
@@ -281,15 +281,15 @@ namespace myhome.Controllers
 
                 foreach (var Archivo in file)
                 {
-                    var FilepPath = Server.MapPath(physicalPath);
-                    if (!Directory.Exists(FilepPath))
+                    var FilePath = Server.MapPath(virtualPath);
+                    if (!Directory.Exists(FilePath))
                     {
                         //creando directorio
-                        Directory.CreateDirectory(FilepPath);
+                        Directory.CreateDirectory(FilePath);
                     }
                     Filename = "Foto_Col_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Array.IndexOf(file, Archivo);
                     Filename += ToolsHelper.Extension_Archivo(Archivo.FileName);
-                    Archivo.SaveAs(FilepPath + Filename);
+                    Archivo.SaveAs(FilePath + Filename);
                 }
             }
             catch (Exception ex)

@@ -392,14 +392,14 @@ namespace myhome.Controllers
         public JsonResult Datos_Aviso(string pId_Aviso, string pTipo)
         {
             var BL = new AvisoBL();
-            List<Aviso> LSTDesarrollos = new List<Aviso>();
+            List<Aviso> LSTAvisos = new List<Aviso>();
             try
             {
                 var DatosAcceso = SessionHelper.DatosEntrada();
                 int _id_aviso = System.Convert.ToInt32(pId_Aviso);
-                LSTDesarrollos = BL.Dato_Aviso_Consulta(DatosAcceso, _id_aviso);
+                LSTAvisos = BL.Dato_Aviso_Consulta(DatosAcceso, _id_aviso);
 
-                return Json(LSTDesarrollos, JsonRequestBehavior.AllowGet);
+                return Json(LSTAvisos, JsonRequestBehavior.AllowGet);
             }
             catch (Exception e)
             {
@@ -714,9 +714,9 @@ namespace myhome.Controllers
             try
             {
                 var DatosAcceso = SessionHelper.DatosEntrada();
-                List<cons_Contadores> tmp_combo = BL.Contadores(DatosAcceso);
+                List<cons_Contadores> tmp_contadores = BL.Contadores(DatosAcceso);
 
-                return Json(tmp_combo, JsonRequestBehavior.AllowGet);
+                return Json(tmp_contadores, JsonRequestBehavior.AllowGet);
             }
             catch (Exception e)
             {
