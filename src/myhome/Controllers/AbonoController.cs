@@ -519,7 +519,7 @@ namespace myhome.Controllers
                         parametro.Periodo = DateTime.Now.ToString("yyyy-MMMM");
                         parametro.Fecha = DateTime.Now;
                         Correo c = new Correo(parametro);
-                        string Respuesta1 = c.NetSendMail();
+                        c.NetSendMail();
 
                         Respuesta = "Se actualizó la información";
                     }
@@ -568,7 +568,7 @@ namespace myhome.Controllers
                         parametro.Periodo = DateTime.Now.ToString("yyyy-MMMM");
                         parametro.Fecha = DateTime.Now;
                         Correo c = new Correo(parametro);
-                        string Respuesta1 = c.NetSendMail();
+                        c.NetSendMail();
 
                         Respuesta = "Se actualizó la información";
                     }
@@ -728,8 +728,7 @@ namespace myhome.Controllers
                     parametro.Periodo = DateTime.Now.ToString("yyyy-MMMM");
                     parametro.Fecha = DateTime.Now;
                     Correo c = new Correo(parametro);
-                    string Respuesta1 = c.NetSendMail();
-                    Respuesta = Respuesta1;
+                    Respuesta = c.NetSendMail();
                 }
             }
             catch (Exception ex)
@@ -773,8 +772,7 @@ namespace myhome.Controllers
                     parametro.Periodo = DateTime.Now.ToString("yyyy-MMMM");
                     parametro.Fecha = DateTime.Now;
                     Correo c = new Correo(parametro);
-                    string Respuesta1 = c.NetSendMail();
-                    Respuesta = Respuesta1;
+                    Respuesta = c.NetSendMail();
                 }
             }
             catch (Exception ex)

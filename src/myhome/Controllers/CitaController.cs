@@ -41,7 +41,6 @@ namespace myhome.Controllers
             string mensaje = "No se pudo actualizar la información, intentelo más tarde";
             bool result = false;
             int pId_Cita = 0;
-            bool rslt_imagen = false;
             try
             {
                 result = ctrl.Registrar_Cita(DatosEntrada, pNom_Persona, pTipoCita, pFecha, pHora, pMotivo, out pId_Cita);
@@ -49,8 +48,8 @@ namespace myhome.Controllers
                 {
                     String Encabezado_QR = "CITA|" + pId_Cita.ToString();
                     string nombre_archivo = string.Empty;
-                    rslt_imagen = GenerarImagenQRCitaSoloQR(Encabezado_QR, pId_Cita, out nombre_archivo);
-                    bool rslt_Finalizar_Imagen     = ctrl.Finalizar_Archivo(DatosEntrada, pId_Cita, nombre_archivo);
+                    GenerarImagenQRCitaSoloQR(Encabezado_QR, pId_Cita, out nombre_archivo);
+                    ctrl.Finalizar_Archivo(DatosEntrada, pId_Cita, nombre_archivo);
                 }
             }
             catch (Exception ex)
@@ -372,7 +371,6 @@ namespace myhome.Controllers
             Acceso DatosEntrada = SessionHelper.DatosEntrada();
             int id = 0;
             int pId_Cita = 0;
-            bool rslt_imagen = false;
             string mensaje = "No se pudo actualizar la información, intentelo más tarde";
             bool result = false;
             try
@@ -382,8 +380,8 @@ namespace myhome.Controllers
                 {
                     String Encabezado_QR = "CITA|" + pId_Cita.ToString();
                     string nombre_archivo = string.Empty;
-                    rslt_imagen = GenerarImagenQRCitaSoloQR(Encabezado_QR, pId_Cita, out nombre_archivo);
-                    bool rslt_Finalizar_Imagen = ctrl.Finalizar_Archivo(DatosEntrada, pId_Cita, nombre_archivo);
+                    GenerarImagenQRCitaSoloQR(Encabezado_QR, pId_Cita, out nombre_archivo);
+                    ctrl.Finalizar_Archivo(DatosEntrada, pId_Cita, nombre_archivo);
                 }
             }
             catch (Exception ex)

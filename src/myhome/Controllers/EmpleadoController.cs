@@ -212,7 +212,6 @@ namespace myhome.Controllers
             bool resultado = false;
             int IdEmpleado = 0;
 
-            bool _resultado = false;
 
             try
             {
@@ -223,9 +222,9 @@ namespace myhome.Controllers
                     string Cadena_a_generar_QR = "EMPLEADO" + "|" + IdEmpleado.ToString();
                     string Nombre_Archivo = string.Empty;
 
-                    _resultado = GenerarImagenQRGafeteSoloQR(Cadena_a_generar_QR, IdEmpleado, out Nombre_Archivo);
+                    GenerarImagenQRGafeteSoloQR(Cadena_a_generar_QR, IdEmpleado, out Nombre_Archivo);
 
-                    bool resultado2 = oEmpleadoBL.Gafete_Archivo(_Credencial, IdEmpleado, Nombre_Archivo);
+                    oEmpleadoBL.Gafete_Archivo(_Credencial, IdEmpleado, Nombre_Archivo);
                 }
             }
             catch (Exception ex)
@@ -264,15 +263,14 @@ namespace myhome.Controllers
 
             string _message = "No se pudo actualizar la información, intentelo más tarde";
             bool resultado = false;
-            bool _resultado = false;
             try
             {
                 resultado = oEmpleadoBL.Actualizar(_Credencial, oEmpleado);
 
                 string Cadena_a_generar_QR = "EMPLEADO" + "|" + oEmpleado.Id_Empleado_mod.ToString();
                 string Nombre_Archivo = string.Empty;
-                _resultado = GenerarImagenQRGafeteSoloQR(Cadena_a_generar_QR, oEmpleado.Id_Empleado_mod, out Nombre_Archivo);
-                bool resultado2 = oEmpleadoBL.Gafete_Archivo(_Credencial, oEmpleado.Id_Empleado_mod, Nombre_Archivo);
+                GenerarImagenQRGafeteSoloQR(Cadena_a_generar_QR, oEmpleado.Id_Empleado_mod, out Nombre_Archivo);
+                oEmpleadoBL.Gafete_Archivo(_Credencial, oEmpleado.Id_Empleado_mod, Nombre_Archivo);
 
             }
             catch (Exception ex)
@@ -387,7 +385,7 @@ namespace myhome.Controllers
             return Json(new
             {
                 success = true,
-                nombre = (_NombreArchivo)
+                nombre = _NombreArchivo
             });
         }
 
@@ -434,7 +432,7 @@ namespace myhome.Controllers
             return Json(new
             {
                 success = true,
-                nombre = (_NombreArchivo)
+                nombre = _NombreArchivo
             });
         }
 

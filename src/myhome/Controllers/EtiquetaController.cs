@@ -267,7 +267,7 @@ namespace myhome.Controllers
             return Json(new
             {
                 success = true,
-                nombre = (_NombreArchivo)
+                nombre = _NombreArchivo
             });
         }
 

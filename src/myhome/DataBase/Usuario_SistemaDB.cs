@@ -69,7 +69,7 @@ namespace myhome.DataBase
                 string Resultado = r.data.ToString();
                 if (Resultado.Contains("\"ERROR\":"))
                 {
-                    throw new Exception((string)Resultado.ToString());
+                    throw new Exception(Resultado);
                 }
 
                 DataSet Data1;
@@ -215,7 +215,7 @@ namespace myhome.DataBase
                 string Resultado = r.data.ToString();
                 if (Resultado.Contains("\"ERROR\":"))
                 {
-                    throw new Exception((string)Resultado.ToString());
+                    throw new Exception(Resultado);
                 }
 
                 DataSet Data1;
@@ -357,7 +357,7 @@ namespace myhome.DataBase
                 string Resultado = r.data.ToString();
                 if (Resultado.Contains("\"ERROR\":"))
                 {
-                    throw new Exception((string)Resultado.ToString());
+                    throw new Exception(Resultado);
                 }
 
                 DataSet Data1;
@@ -496,7 +496,7 @@ namespace myhome.DataBase
                 string Resultado = r.data.ToString();
                 if (Resultado.Contains("\"ERROR\":"))
                 {
-                    throw new Exception((string)Resultado.ToString());
+                    throw new Exception(Resultado);
                 }
 
                 DataSet Data1;
@@ -631,7 +631,7 @@ namespace myhome.DataBase
 
             try
             {
-                bool Consecutivo_Testigo = _LogClaseObjeto.TestigoObjeto<Usuario_Sistema>(usuario_sistema, entrada.Usuario, "EI : Usuario_SistemaDB/Registrar");
+                _LogClaseObjeto.TestigoObjeto<Usuario_Sistema>(usuario_sistema, entrada.Usuario, "EI : Usuario_SistemaDB/Registrar");
 
 
                 string Archivos_IMG = string.Empty; string foto_IMG = string.Empty;
@@ -775,7 +775,7 @@ namespace myhome.DataBase
                 string Resultado = r.data.ToString();
                 if (Resultado.Contains("\"ERROR\":"))
                 {
-                    throw new Exception((string)Resultado.ToString());
+                    throw new Exception(Resultado);
                 }
 
 
@@ -784,7 +784,7 @@ namespace myhome.DataBase
 
                 Id_Usuario = Convert.ToInt32(Data1.Tables[0].Rows[0]["Id_Usuario"]);
 
-                bool Grabo_Foto = Foto_Archivo(entrada, Id_Usuario, foto_IMG);
+                Foto_Archivo(entrada, Id_Usuario, foto_IMG);
 
                 return true;
             }
@@ -807,7 +807,7 @@ namespace myhome.DataBase
 
             try
             {
-                bool Consecutivo_Testigo = _LogClaseObjeto.TestigoObjeto<Usuario_Sistema>(usuario_sistema, entrada.Usuario, "EI : Usuario_SistemaDB/Actualizar");
+                _LogClaseObjeto.TestigoObjeto<Usuario_Sistema>(usuario_sistema, entrada.Usuario, "EI : Usuario_SistemaDB/Actualizar");
 
 
                 string Archivos_IMG = string.Empty; string foto_IMG = string.Empty;
@@ -944,11 +944,11 @@ namespace myhome.DataBase
                 string Resultado = r.data.ToString();
                 if (Resultado.Contains("\"ERROR\":"))
                 {
-                    throw new Exception((string)Resultado.ToString());
+                    throw new Exception(Resultado);
                 }
 
 
-                bool Grabo_Foto = Foto_Archivo(entrada, usuario_sistema.uId_Usuario_mod, foto_IMG);
+                Foto_Archivo(entrada, usuario_sistema.uId_Usuario_mod, foto_IMG);
 
 
                 return true;
@@ -1011,7 +1011,7 @@ namespace myhome.DataBase
                 string Resultado = r.data.ToString();
                 if (Resultado.Contains("\"ERROR\":"))
                 {
-                    throw new Exception((string)Resultado.ToString());
+                    throw new Exception(Resultado);
                 }
                 return true;
             }
@@ -1073,7 +1073,7 @@ namespace myhome.DataBase
                 string Resultado = r.data.ToString();
                 if (Resultado.Contains("\"ERROR\":"))
                 {
-                    throw new Exception((string)Resultado.ToString());
+                    throw new Exception(Resultado);
                 }
                 return true;
             }
@@ -1135,7 +1135,7 @@ namespace myhome.DataBase
                 string Resultado = r.data.ToString();
                 if (Resultado.Contains("\"ERROR\":"))
                 {
-                    throw new Exception((string)Resultado.ToString());
+                    throw new Exception(Resultado);
                 }
 
                 return true;
