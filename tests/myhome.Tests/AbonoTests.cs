@@ -30,7 +30,7 @@ namespace myhome.Tests
             n.Post("/Abono/" + accion + "_Captura_Abono", ("ID", id + ""), ("Id_Residencia", r + ""), ("Imp_Abono", imp));
 
         [Fact]
-        public void D1_Agrega_modifica_y_elimina_un_abono_con_correo_y_saldo()
+        public void Agrega_modifica_y_elimina_un_abono_con_correo_y_saldo()
         {
             var (n, r1, r2, c1, c2) = Datos("d1");
             (string, string)[] Abono(string imp, string fec = "") => new[] { ("Id_Cnsc_Cargo", c1 + ""), ("Id_Residencia", r1 + ""), ("Id_Tipo_Pago", "1"), ("Imp_Abono", imp), ("Fec_Abono", fec) };
@@ -54,7 +54,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void D2_Cada_lista_de_pagos_muestra_su_estatus()
+        public void Cada_lista_de_pagos_muestra_su_estatus()
         {
             var (n, r1, _, c1, _) = Datos("d2");
             for (int e = 1; e <= 4; e++)
@@ -67,7 +67,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void D3_Autoriza_y_rechaza_abonos_capturados()
+        public void Autoriza_y_rechaza_abonos_capturados()
         {
             var (n, r1, r2, c1, c2) = Datos("d3");
             n.Post("/Abono/Add", ("Id_Cnsc_Cargo", c1 + ""), ("Id_Residencia", r1 + ""), ("Imp_Abono", "100"), ("Estatus", "1"));
@@ -89,7 +89,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void D4_D5_D6_Cargos_con_saldo_buscados_ordenados_exportados_y_sus_abonos()
+        public void Cargos_con_saldo_buscados_ordenados_exportados_y_sus_abonos()
         {
             var (n, r1, r2, c1, c2) = Datos("d4");
             long c3 = sitio.Sql($"INSERT INTO Cargo (Id_Residencia, Imp_Cargo) VALUES ({r2}, 50); SELECT last_insert_rowid();");
@@ -112,7 +112,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void D7_Sube_el_comprobante_de_un_abono()
+        public void Sube_el_comprobante_de_un_abono()
         {
             var n = sitio.Navegador();
             Assert.Equal("No existe el usuario de la sesión", n.Rechazo("/Abono/FileUpload"));

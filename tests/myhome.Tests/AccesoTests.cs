@@ -12,7 +12,7 @@ namespace myhome.Tests
         public AccesoTests(Sitio sitio) { this.sitio = sitio; }
 
         [Fact]
-        public void A1_El_administrador_entra_y_abre_su_inicio()
+        public void El_administrador_entra_y_abre_su_inicio()
         {
             var n = sitio.Navegador();
             Assert.Contains("name=\"usuario\"", n.Get("/"));
@@ -22,7 +22,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void A1_Clave_incorrecta_y_pantalla_sin_sesion_regresan_al_acceso()
+        public void Clave_incorrecta_y_pantalla_sin_sesion_regresan_al_acceso()
         {
             var n = sitio.Navegador();
             Assert.Equal("El usuario y/o la clave son incorrectos", n.Entrar("admin", "otra").GetProperty("responseText").GetString());
@@ -47,7 +47,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void A2_Caseta_entra_por_codigo_y_codigo_mal_formado_se_rechaza()
+        public void Caseta_entra_por_codigo_y_codigo_mal_formado_se_rechaza()
         {
             var n = sitio.Navegador();
             string u = "caseta" + Unico();
@@ -59,7 +59,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void A3_Primer_ingreso_crea_residente_por_autorizar_y_gasta_el_del_maestro()
+        public void Primer_ingreso_crea_residente_por_autorizar_y_gasta_el_del_maestro()
         {
             string m = "maestro" + Unico(), r = "res" + Unico();
             var (n, res, resp) = Primer_Ingreso(m, r);
@@ -72,7 +72,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void A4_Cambio_de_clave_pide_la_anterior_y_la_nueva_sirve()
+        public void Cambio_de_clave_pide_la_anterior_y_la_nueva_sirve()
         {
             var n = sitio.Navegador();
             string u = "res" + Unico();
@@ -87,7 +87,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void A5_A8_Datos_del_usuario_recuperar_clave_y_salida()
+        public void Datos_del_usuario_recuperar_clave_y_salida()
         {
             var n = sitio.Navegador();
             Assert.Equal("/", n.Respuesta("/Acceso/Recuperar_Clave").Headers.Location.OriginalString);
@@ -103,7 +103,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void A6_Sube_documento_del_residente()
+        public void Sube_documento_del_residente()
         {
             var n = sitio.Navegador();
             Assert.Equal("No existe el usuario de la sesión", n.Rechazo("/Acceso/FileUpload"));
@@ -117,7 +117,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void A7_La_liga_del_correo_verifica_y_un_codigo_desconocido_no()
+        public void La_liga_del_correo_verifica_y_un_codigo_desconocido_no()
         {
             string r = "res" + Unico();
             Primer_Ingreso("maestro" + Unico(), r);

@@ -23,7 +23,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void B1_B2_Se_registra_recibe_bienvenida_y_entra_con_su_clave()
+        public void Se_registra_recibe_bienvenida_y_entra_con_su_clave()
         {
             var n = sitio.Navegador();
             string correo = "b1" + Guid.NewGuid().ToString("N") + "@x.mx";
@@ -37,7 +37,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void B3_B4_Recupera_la_cuenta_por_la_liga_del_correo_y_cambia_la_clave()
+        public void Recupera_la_cuenta_por_la_liga_del_correo_y_cambia_la_clave()
         {
             var n = sitio.Navegador();
             string correo = "b3" + Guid.NewGuid().ToString("N") + "@x.mx";

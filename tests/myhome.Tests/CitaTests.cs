@@ -35,7 +35,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void F1_F2_F6_Registra_visitas_las_lista_y_baja_su_QR()
+        public void Registra_visitas_las_lista_y_baja_su_QR()
         {
             var n = Residente();
             Assert.Contains("pNom_Persona", n.Get("/Cita/Pantalla_Registrar"));
@@ -72,7 +72,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void F3_Captura_con_dos_visitantes_quita_uno_y_finaliza()
+        public void Captura_con_dos_visitantes_quita_uno_y_finaliza()
         {
             var n = Residente();
             Assert.Contains("FolioCaptura", n.Get("/Cita/Pantalla_Mtto_Cita?pId_Cita=0"));
@@ -93,7 +93,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void F3_Cancela_una_visita_y_una_captura()
+        public void Cancela_una_visita_y_una_captura()
         {
             var n = Residente();
             int a = Registrar(n, "Uno", "1", "2026-07-01");
@@ -110,7 +110,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void F4_F5_Bitacora_entre_fechas_y_sin_ellas_con_arribos()
+        public void Bitacora_entre_fechas_y_sin_ellas_con_arribos()
         {
             var n = Residente();
             int a = Registrar(n, "Vis Mayo", "1", "2026-05-10"), b = Registrar(n, "Vis Junio", "2", "2026-06-10");

@@ -14,7 +14,7 @@ namespace myhome.Tests
         private static string Msg(Navegador n, string accion, params (string, string)[] c) => n.Json(n.Post("/Colonia/" + accion, c)).GetProperty("Message").GetString();
 
         [Fact]
-        public void C1_C2_Agrega_modifica_y_elimina_colonias()
+        public void Agrega_modifica_y_elimina_colonias()
         {
             var n = Admin();
             string a = "CA" + Guid.NewGuid().ToString("N"), b = "CB" + Guid.NewGuid().ToString("N");
@@ -45,7 +45,7 @@ namespace myhome.Tests
         private static string Orden(string html) => string.Join(",", Regex.Matches(html, "<tr> <td>(\\w+)</td>").Select(m => m.Groups[1].Value));
 
         [Fact]
-        public void C3_Directorio_busca_y_ordena_segun_el_tipo_de_colonia()
+        public void Directorio_busca_y_ordena_segun_el_tipo_de_colonia()
         {
             var casas = Directorio(1, ("Carla", "Robles", 30, 0, 0), ("Bruno", "Abetos", 12, 0, 0), ("Alma", "Cedros", 21, 0, 0));
             Assert.Equal("Alma,Bruno,Carla", Orden(casas.Get("/Colonia/Pantalla_Directorio")));
@@ -58,7 +58,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void C4_Sube_archivo_y_foto_de_colonia()
+        public void Sube_archivo_y_foto_de_colonia()
         {
             var n = Admin();
             foreach (var (accion, prefijo) in new[] { ("FileUpload", "Colonia_"), ("FotoFileUpload", "Foto_Col_") })

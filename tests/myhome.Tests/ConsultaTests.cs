@@ -29,7 +29,7 @@ namespace myhome.Tests
         private static string Sin_Espacios(string html) => Regex.Replace(html, @"\s+", "");
 
         [Fact]
-        public void E1_E4_Estado_de_cuenta_ingresos_y_gastos_del_mes()
+        public void Estado_de_cuenta_ingresos_y_gastos_del_mes()
         {
             var n = Colonia();
             sitio.Sql(Cargo(a, 1, 500, "2026-03-01") + Abono(a, 1, 500, "2026-03-05", "3")
@@ -55,7 +55,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void E5_E8_Aviso_y_anuncio_vistos_y_contadores()
+        public void Aviso_y_anuncio_vistos_y_contadores()
         {
             var n = Colonia();
             var aviso = sitio.Sql($"INSERT INTO Aviso (Id_Colonia, Tipo, Titulo, Descripcion, Fec_Aviso) VALUES ({col}, 'R', 'Cuotas', 'Suben', '2026-03-03'), ({col}, 'C', 'Junta', 'El lunes', '2026-03-01'), ({col}, 'C', 'Poda', 'De árboles', '2026-03-02'); SELECT last_insert_rowid();");
@@ -77,7 +77,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void E6_Marketplace_con_filtro_y_detalle()
+        public void Marketplace_con_filtro_y_detalle()
         {
             var n = Colonia();
             var id = sitio.Sql($"INSERT INTO Anuncio (Id_Colonia, Id_Categoria, Titulo, Descripcion, Precio, Telefono) VALUES ({col}, 1, 'Bicicleta', 'Rodada', 1500, '555'), ({col}, 2, 'Cuarto', 'Amueblado', 3000.5, '556'); SELECT last_insert_rowid();");
@@ -90,7 +90,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void E7_Bitacora_de_visitantes_entre_fechas_y_por_tipo()
+        public void Bitacora_de_visitantes_entre_fechas_y_por_tipo()
         {
             var n = Colonia();
             sitio.Sql($"INSERT INTO Cita (Id_Colonia, Id_Residencia, Nom_Persona, Id_TipoCita, Fec_Cita, Estatus) VALUES ({col}, {a}, 'Juan', 1, '2026-03-05', 'En proceso'), ({col}, {a}, 'Gas', 3, '2026-03-06', 'Concluida'), ({col}, {b}, 'Pedro', 1, '2026-04-01', 'En proceso'), ({col}, {a}, 'Borrador', 1, '2026-03-05', 'Captura');");
@@ -101,7 +101,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void E9_Pantallas_abren_con_sesion_y_sin_ella_regresan_al_acceso()
+        public void Pantallas_abren_con_sesion_y_sin_ella_regresan_al_acceso()
         {
             var n = Colonia();
             foreach (var p in new[] { "Pantalla_Pendiente_Pago", "Pantalla_Comunicacion", "Pantalla_Directorio" })

@@ -19,7 +19,7 @@ namespace myhome.Tests
         private string Imagenes(string nombre) => Path.Combine(sitio.Carpeta, "site", "Imagenes", nombre);
 
         [Fact]
-        public void G1_G2_Empleado_con_gafete_se_agrega_descarga_modifica_y_elimina()
+        public void Empleado_con_gafete_se_agrega_descarga_modifica_y_elimina()
         {
             var n = AdminColonia("emp_col1", out long res);
             Assert.Contains("Casa emp_col1", n.Get("/Empleado/Combo_Residencia"));
@@ -58,7 +58,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void G2_H1_I1_Archivos_subidos_quedan_en_Imagenes()
+        public void Archivos_subidos_quedan_en_Imagenes()
         {
             var n = AdminColonia("emp_col2", out _);
             byte[] datos = { 1, 2, 3 };
@@ -81,7 +81,7 @@ namespace myhome.Tests
         }
 
         [Fact]
-        public void H1_Etiqueta_se_agrega_modifica_y_elimina()
+        public void Etiqueta_se_agrega_modifica_y_elimina()
         {
             var n = sitio.Navegador();
             n.Entrar("admin", "admin123");

@@ -11,7 +11,7 @@ namespace myhome.Tests
         private static string Mensaje(Navegador n, string texto) => n.Json(texto).GetProperty("Message").GetString();
 
         [Fact]
-        public void A9_Usuario_de_caseta_se_agrega_entra_con_su_texto_se_modifica_y_elimina()
+        public void Usuario_de_caseta_se_agrega_entra_con_su_texto_se_modifica_y_elimina()
         {
             var n = sitio.Navegador();
             n.Entrar("admin", "admin123");
