@@ -359,7 +359,7 @@ namespace myhome.Controllers
 
         #endregion
 
-        #region CGET CARGO
+        #region GET CARGO
         public JsonResult Datos_Cargo(string ID)
         {
             AbonoBL _BL = new AbonoBL();
